@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class CameraController : SceneSingleton<CameraController>
+{
+    [SerializeField] private Transform target;
+    [SerializeField] private bool isFollow;
+
+    [SerializeField] float moveSpeed = 3;
+
+    [SerializeField] bool byFixedUpdate;
+
+    public void StartFollow()
+    {
+        this.isFollow = true;
+    }
+
+    public void StopFollow()
+    {
+        this.isFollow = false;
+    }
+
+    private void LateUpdate()
+    {
+        if (byFixedUpdate)
+            return;
+
+        if (isFollow && target != null)
+        {
+            transform.position = Vector3.Lerp(transform.position, target.position, moveSpeed * Time.deltaTime);
+        }
+    }
+
+    private void FixedUpdate()
+    {
+        if (byFixedUpdate == false)
+            return;
+
+        if (isFollow && target != null)
+        {
+            transform.position = Vector3.Lerp(transform.position, target.position, moveSpeed * Time.deltaTime);
+        }
+    }
+}

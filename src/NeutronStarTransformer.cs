@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class NeutronStarTransformer : BaseTransformer
+{
+    public override void StartTransformer(CelestialController celestial, CelestialEntity prefab = null)
+    {
+    }
+
+    private void Awake()
+    {
+    }
+
+    private void Start()
+    {
+
+    }
+}

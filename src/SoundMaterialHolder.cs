@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SoundMaterialHolder : MonoBehaviour
+{
+    public SoundMaterial soundMaterial;
+}

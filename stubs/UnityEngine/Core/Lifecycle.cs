@@ -47,31 +47,42 @@ namespace UnityEngine
             }
         }
 
-        internal static bool Send(MonoBehaviour mb, string name, object value)
+        static readonly Dictionary<(Type, string, Type), MethodInfo> sendCache = new Dictionary<(Type, string, Type), MethodInfo>();
+
+        static MethodInfo FindReceiver(Type type, string name, Type argType)
         {
-            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            if (sendCache.TryGetValue((type, name, argType), out MethodInfo found)) return found;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(Flags))
                 {
                     if (m.Name != name) continue;
                     ParameterInfo[] ps = m.GetParameters();
-                    object[] args;
-                    if (ps.Length == 0) args = null;
-                    else if (ps.Length == 1 && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value))) args = new[] { value };
-                    else continue;
-                    try
+                    if (ps.Length == 0 || (ps.Length == 1 && (argType == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsAssignableFrom(argType))))
                     {
-                        object result = m.Invoke(mb, args);
-                        if (result is IEnumerator routine && mb.isActiveAndEnabled) mb.StartCoroutine(routine);
+                        found = m;
+                        break;
                     }
-                    catch (TargetInvocationException e)
-                    {
-                        Engine.ReportException(e.InnerException ?? e);
-                    }
-                    return true;
                 }
             }
-            return false;
+            sendCache[(type, name, argType)] = found;
+            return found;
+        }
+
+        internal static bool Send(MonoBehaviour mb, string name, object value)
+        {
+            MethodInfo m = FindReceiver(mb.GetType(), name, value?.GetType());
+            if (m == null) return false;
+            try
+            {
+                object result = m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value });
+                if (result is IEnumerator routine && mb.isActiveAndEnabled) mb.StartCoroutine(routine);
+            }
+            catch (TargetInvocationException e)
+            {
+                Engine.ReportException(e.InnerException ?? e);
+            }
+            return true;
         }
 
         internal static void RefreshActive(GameObject go)

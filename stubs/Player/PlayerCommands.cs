@@ -47,7 +47,9 @@ public static class PlayerCommands
                     Hover(Find(words[1], Index(words)));
                     break;
                 case "slide":
-                    Find(words[1], 1).GetComponentInChildren<Slider>().value = Number(words[2]);
+                    Slider slider = Find(words[1], 1).GetComponentInChildren<Slider>();
+                    float value = Number(words[2]);
+                    Engine.PostEvent(() => slider.value = value);
                     Engine.Step();
                     break;
                 case "screen":
@@ -93,7 +95,10 @@ public static class PlayerCommands
             var handlers = t.GetComponents<IPointerClickHandler>();
             if (handlers.Length == 0) continue;
             Input.mousePosition = t.position;
-            foreach (IPointerClickHandler handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            Engine.PostEvent(() =>
+            {
+                foreach (IPointerClickHandler handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            });
             break;
         }
         Engine.Step();
@@ -102,13 +107,17 @@ public static class PlayerCommands
     /// <summary>Moves the pointer onto the object: Exit on the one hovered before, Enter on this one; then runs a frame.</summary>
     public static void Hover(GameObject target)
     {
-        if (hovered && hovered != target)
-        {
-            foreach (IPointerExitHandler handler in hovered.GetComponents<IPointerExitHandler>()) handler.OnPointerExit(new PointerEventData(EventSystem.current));
-        }
+        GameObject before = hovered;
         hovered = target;
         Input.mousePosition = target.transform.position;
-        foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
+        Engine.PostEvent(() =>
+        {
+            if (before && before != target)
+            {
+                foreach (IPointerExitHandler handler in before.GetComponents<IPointerExitHandler>()) handler.OnPointerExit(new PointerEventData(EventSystem.current));
+            }
+            foreach (IPointerEnterHandler handler in target.GetComponents<IPointerEnterHandler>()) handler.OnPointerEnter(new PointerEventData(EventSystem.current));
+        });
         Engine.Step();
     }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(Object target, float time)> pendingDestroys = new List<(Object, float)>();
         static float fixedAccumulator;
+        static readonly List<Action> updateEvents = new List<Action>();
         static Action<float> physicsStep;
         static Action physicsReset;
 
@@ -45,6 +46,7 @@ namespace UnityEngine
             }
             objects.Clear();
             pendingDestroys.Clear();
+            updateEvents.Clear();
             Lifecycle.Reset();
             Coroutines.Reset();
             Invokes.Reset();
@@ -95,6 +97,8 @@ namespace UnityEngine
             }
             Lifecycle.RunStarts();
             Lifecycle.CallAll("Update");
+            foreach (Action handler in updateEvents.ToArray()) handler();
+            updateEvents.Clear();
             Invokes.Tick();
             Coroutines.Tick();
             Lifecycle.CallAll("LateUpdate");
@@ -108,6 +112,9 @@ namespace UnityEngine
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameLength));
             for (int i = 0; i < frames && !QuitRequested; i++) Step();
         }
+
+        /// <summary>Runs the action in the next frame's Update phase, where Unity's EventSystem sends pointer events.</summary>
+        public static void PostEvent(Action handler) => updateEvents.Add(handler);
 
         /// <summary>Presses a key for the next frame only (GetKeyDown and GetKey are true in that frame).</summary>
         public static void Press(KeyCode key) => Input.Tap(key);

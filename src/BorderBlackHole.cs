@@ -83,6 +83,7 @@ public class BorderBlackHole : SceneSingleton<BorderBlackHole>
             AchievementManager.Instance.UnlockAchievement(achievement);
 
 
+        GameController.Instance.SetGameState(GameController.GameState.Ended);
         PanelManager.Instance.CloseAllPanels();
         var panel = PanelManager.Instance.OpenPanel<Panel_Result>();
         panel.ShowResult(AchievementID.ACH_BORDER);

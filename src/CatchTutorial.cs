@@ -22,7 +22,7 @@ public class CatchTutorial : MonoBehaviour
 
     void OnDestroy()
     {
-        if (hasCallback)
+        if (hasCallback && SceneSingleton<LevelManager>.HasInstance)
         {
             hasCallback = false;
             SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted -= OnPlayerLevelUp;

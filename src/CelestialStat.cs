@@ -29,7 +29,7 @@ public class CelestialStat : MonoBehaviour
     // 属性改变事件
     public Action onStatChange;
 
-    private void Start()
+    private void Awake()
     {
         InitStats();
     }

@@ -73,3 +73,11 @@ public struct ExitGravityRangeEvent {
         this.visitor = visitor;
     }
 }
+
+public struct CelestialInitEvent {
+    public CelestialEntity celestial;
+}
+
+public struct CelestialDeadEvent {
+    public CelestialEntity celestial;
+}

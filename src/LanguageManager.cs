@@ -37,7 +37,7 @@ public class LanguageManager : BaseSingleton<LanguageManager>
                     SetLanguage(Language.zh_TW);
                     break;
                 case SystemLanguage.Russian:
-                    SetLanguage(Language.zh_TW);
+                    SetLanguage(Language.ro);
                     break;
                 case SystemLanguage.French:
                     SetLanguage(Language.fr);

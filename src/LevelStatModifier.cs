@@ -2,8 +2,12 @@ using UnityEngine;
 
 public enum ModifierType
 {
-    Flat,
-    Percentage
+    Add = 0,
+    Flat = Add,
+    AddPercentage = 1,
+    Percentage = AddPercentage,
+    Multiply = 2,
+    Override = 3
 }
 
 [System.Serializable]

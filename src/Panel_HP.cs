@@ -34,7 +34,7 @@ public class Panel_HP : BasePanel
 
     private void RefreshHP()
     {
-        foreach (var celestial in (List<CelestialEntity>)null)
+        foreach (var celestial in FindObjectsOfType<CelestialEntity>().Where(c => c.controller != null && !c.controller.isPlayer))
         {
             CreateHPBar(celestial);
         }
@@ -92,7 +92,7 @@ public class Panel_HP : BasePanel
             }
             var pos = mainCamera.WorldToScreenPoint(bar.target.transform.position);
             bar.transform.position = pos + new Vector3(0, 50, 0);
-            bar.fillImage.fillAmount = (float)(bar.target.mass / bar.target.controller.maxMass);
+            bar.fillImage.fillAmount = (float)bar.target.mass / bar.target.controller.maxMass;
 
         }
 

@@ -55,6 +55,7 @@ public class Panel_Play : BasePanel
         ShowCatchArrow(false);
 
         InputManager.onCancel += OnCancel;
+        PanelManager.Instance.OpenPanel<Panel_HP>();
     }
 
     private void OnDisable()
@@ -62,6 +63,7 @@ public class Panel_Play : BasePanel
         LevelManager.Instance.onPlayerLevelUpCompleted -= OnPlayerLevelUp;
 
         InputManager.onCancel -= OnCancel;
+        PanelManager.Instance.ClosePanel<Panel_HP>();
     }
 
     #endregion

@@ -113,6 +113,7 @@ public class SettingManager : BaseSingleton<SettingManager>
         RegisterHandler(new RunInBackgroundHandler());
         RegisterHandler(new BrightnessHandler());
         RegisterHandler(new SoundVolumeHandler());
+        RegisterHandler(new MusicVolumeHandler());
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
             {
                 entities.Add(item);
                 // 这里要销毁伴星，防止玩家角色被吸入后，角色的伴行星会被重新释放。
-                if(item.controller != null && !item.controller.isPlayer)
+                if(item.controller != null)
                 {
                     Destroy(item.controller.gameObject);
                 }

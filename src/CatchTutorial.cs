@@ -22,7 +22,7 @@ public class CatchTutorial : MonoBehaviour
 
     void OnDestroy()
     {
-        if (hasCallback && SceneSingleton<LevelManager>.HasInstance)
+        if (hasCallback)
         {
             hasCallback = false;
             SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted -= OnPlayerLevelUp;

@@ -40,9 +40,12 @@ namespace UnityEngine
         /// <summary>Destroys every object and restores the engine's start state: time, input, prefs, scene, random seed.</summary>
         public static void Reset(string persistentDataPath = null, int seed = 0)
         {
-            foreach (GameObject go in objects.ToArray())
+            for (int pass = 0; pass < 4 && objects.Count > 0; pass++)
             {
-                if (go && go.transformField.parentField == null) Lifecycle.DestroyGameObject(go);
+                foreach (GameObject go in objects.ToArray())
+                {
+                    if (go && go.transformField.parentField == null) Lifecycle.DestroyGameObject(go);
+                }
             }
             objects.Clear();
             pendingDestroys.Clear();
@@ -171,12 +174,15 @@ namespace UnityEngine
             foreach (var (target, _) in due) DestroyNow(target);
         }
 
-        /// <summary>Unloads the scene: destroys every root object not kept by DontDestroyOnLoad.</summary>
+        /// <summary>Unloads the scene: destroys every root object not kept by DontDestroyOnLoad, including those
+        /// that OnDestroy calls create while the scene closes.</summary>
         internal static void DestroySceneObjects()
         {
-            foreach (GameObject go in objects.ToArray())
+            for (int pass = 0; pass < 4; pass++)
             {
-                if (go && go.transformField.parentField == null && !go.dontDestroyOnLoad) Lifecycle.DestroyGameObject(go);
+                GameObject[] roots = objects.Where(go => go && go.transformField.parentField == null && !go.dontDestroyOnLoad).ToArray();
+                if (roots.Length == 0) return;
+                foreach (GameObject go in roots) Lifecycle.DestroyGameObject(go);
             }
         }
     }

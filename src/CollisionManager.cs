@@ -600,6 +600,8 @@ public class CollisionManager : SceneSingleton<CollisionManager>
 
     void ApplyCollision(CollisionContext context)
     {
+        OnAfterApplyCollision?.Invoke(context);
+
         // 应用限定在碰撞处理逻辑，如果需要检测或进行则在前处理事件进行检测
         context.target.controller.LoseMass(context.targetLoseMass);
         context.attacker.controller.LoseMass(context.attackerLoseMass);
@@ -607,8 +609,6 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         SceneSingleton<EffectManager>.Instance.PlayHitExplosion(context.collision);
 
         SceneSingleton<RockManager>.Instance.CreateRocks(context.collision, context.createRockMass);
-
-        OnAfterApplyCollision?.Invoke(context);
 
         // Handlers of either event must not keep the context. Its references are cleared here, and
         // the object is handed out again by the next InitEvent.

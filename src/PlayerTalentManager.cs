@@ -8,6 +8,20 @@ public class PlayerTalentManager : MonoBehaviour
 {
     public List<TalentData> talents = new List<TalentData>();
 
+    // 已启动的行为效果，离开游戏场景时停止（取消静态事件订阅）
+    private readonly List<BehaviorEffect> effects = new List<BehaviorEffect>();
+
+    private void OnDestroy()
+    {
+        foreach (BehaviorEffect effect in effects)
+        {
+            if (effect != null && effect.gameObject.activeSelf)
+            {
+                effect.StopEffect();
+            }
+        }
+    }
+
     public void ApplyTalent(CelestialController celestial, TalentData talent)
     {
         if (talent == null || celestial == null)
@@ -40,6 +54,7 @@ public class PlayerTalentManager : MonoBehaviour
                 effect.SetController(celestial);
                 effect.gameObject.SetActive(true);
                 effect.StartEffect();
+                effects.Add(effect);
             }
         }
     }

@@ -380,7 +380,6 @@ namespace UnityEngine
                 float[] v = Numbers(json);
                 if (type == typeof(Vector2)) return new Vector2(v[0], v[1]);
                 if (type == typeof(Vector3)) return new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
-                if (type == typeof(Vector4)) return new Vector4(v[0], v[1], v[2], v[3]);
                 if (type == typeof(Vector2Int)) return new Vector2Int((int)v[0], (int)v[1]);
                 if (type == typeof(Color)) return new Color(v[0], v[1], v[2], v.Length > 3 ? v[3] : 1f);
                 if (type == typeof(Quaternion)) return v.Length == 3 ? Quaternion.Euler(v[0], v[1], v[2]) : new Quaternion(v[0], v[1], v[2], v[3]);

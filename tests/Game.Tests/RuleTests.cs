@@ -116,6 +116,22 @@ public class RuleTests
     }
 
     [Fact]
+    public void Language_FirstLaunchFollowsTheSystemLanguage()
+    {
+        var culture = System.Globalization.CultureInfo.CurrentUICulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("ru-RU");
+            Session.Launch();
+            Assert.Equal(Language.ro, LanguageManager.Instance.currentLanguage);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentUICulture = culture;
+        }
+    }
+
+    [Fact]
     public void Events_OneCallPerHandlerAndAFailingHandlerStopsNoOther()
     {
         Engine.Reset();

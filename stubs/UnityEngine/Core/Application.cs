@@ -8,12 +8,10 @@ namespace UnityEngine
     public static class Application
     {
         public static string version => "1.0.0";
-        public static string productName => "Game";
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-standin-data");
-        public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         public static SystemLanguage systemLanguage
@@ -68,7 +66,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static float dpi => 96f;
 
         public static Resolution[] resolutions => new[]
         {
@@ -76,8 +73,6 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
             new Resolution { width = 2560, height = 1440, refreshRate = 60 },
         };
-
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         public static void SetResolution(int newWidth, int newHeight, bool full)
         {

@@ -14,13 +14,8 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write("log", message);
-        public static void Log(object message, Object context) => Write("log", message);
-        public static void LogFormat(string format, params object[] args) => Write("log", string.Format(format, args));
         public static void LogWarning(object message) => Write("warning", message);
-        public static void LogWarning(object message, Object context) => Write("warning", message);
         public static void LogError(object message) => Write("error", message);
-        public static void LogError(object message, Object context) => Write("error", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("error", string.Format(format, args));
         public static void LogException(Exception exception) => Write("exception", exception);
     }
 }

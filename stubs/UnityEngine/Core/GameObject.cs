@@ -57,8 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string other) => tag == other;
-
         public void SetActive(bool value)
         {
             if (activeSelfField == value) return;
@@ -133,8 +131,5 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver on {name}");
         }
-
-        public static GameObject Find(string name)
-            => Engine.Objects.FirstOrDefault(go => go && go.activeInHierarchy && go.name == name);
     }
 }

@@ -16,41 +16,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => frameHeld.Contains(key) && !previous.Contains(key);
 
-        public static bool GetKeyUp(KeyCode key) => !frameHeld.Contains(key) && previous.Contains(key);
-
-        public static bool anyKey => frameHeld.Count > 0;
-
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (KeyCode k in frameHeld)
-                {
-                    if (!previous.Contains(k)) return true;
-                }
-                return false;
-            }
-        }
-
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
-
-        public static float GetAxisRaw(string axis)
-        {
-            switch (axis)
-            {
-                case "Horizontal":
-                    return (GetKey(KeyCode.D) || GetKey(KeyCode.RightArrow) ? 1f : 0f) - (GetKey(KeyCode.A) || GetKey(KeyCode.LeftArrow) ? 1f : 0f);
-                case "Vertical":
-                    return (GetKey(KeyCode.W) || GetKey(KeyCode.UpArrow) ? 1f : 0f) - (GetKey(KeyCode.S) || GetKey(KeyCode.DownArrow) ? 1f : 0f);
-                default:
-                    return 0f;
-            }
-        }
-
-        public static float GetAxis(string axis) => GetAxisRaw(axis);
-
         internal static bool WasDown(KeyCode key) => previous.Contains(key) && !held.Contains(key);
 
         internal static void Tap(KeyCode key) => taps.Add(key);

@@ -47,9 +47,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Serializer.Instantiate(original, parent, null, null, false);
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Serializer.Instantiate(original, parent, null, null, worldPositionStays);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Serializer.Instantiate(original, null, position, rotation, false);
 
@@ -59,10 +56,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 
         public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T)).Cast<T>().ToArray();
-
-        public static Object FindObjectOfType(Type type) => Find(type).FirstOrDefault();
-
-        public static Object[] FindObjectsOfType(Type type) => Find(type).ToArray();
 
         static IEnumerable<Object> Find(Type type)
         {
@@ -78,7 +71,6 @@ namespace UnityEngine
         }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
 }

@@ -25,23 +25,15 @@ namespace UnityEngine
         static void Set(string key, object value) => values[key] = JsonSerializer.SerializeToElement(value);
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
 
         public static int GetInt(string key, int defaultValue = 0)
             => values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-            => values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
-
         public static string GetString(string key, string defaultValue = "")
             => values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-
-        public static void DeleteKey(string key) => values.Remove(key);
-
-        public static void DeleteAll() => values.Clear();
 
         public static void Save()
         {
@@ -55,11 +47,6 @@ namespace UnityEngine
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 
         public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
-
-        public static string ToJson(object obj, bool prettyPrint)
-            => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), new JsonSerializerOptions(options) { WriteIndented = prettyPrint });
-
-        public static T FromJson<T>(string json) => (T)JsonSerializer.Deserialize(json, typeof(T), options);
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {

@@ -7,10 +7,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => name != null;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -26,14 +23,12 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var load = new Loading { name = sceneName, operation = new AsyncOperation() };
             loads.Add(load);
             return load.operation;
         }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Finish(sceneName);
 
         static void Finish(string sceneName)
         {

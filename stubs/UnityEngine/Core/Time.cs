@@ -10,12 +10,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static int frameCount { get; private set; }
         public static float deltaTime => inFixedStep ? fixedDeltaTime : frameDelta;
-        public static float smoothDeltaTime => frameDelta;
 
         public static float timeScale
         {

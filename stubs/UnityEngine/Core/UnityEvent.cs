@@ -1,13 +1,10 @@
-// Stand-in for Unity: UnityEvent with persistent calls (set from data: a target object and a method name, with an optional argument) and runtime listeners.
+// Stand-in for Unity: UnityEvent with persistent calls, set from data: a target object and a method name, with an optional argument.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -20,8 +17,6 @@ namespace UnityEngine.Events
         }
 
         internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
-
-        public int GetPersistentEventCount() => persistentCalls.Count;
 
         internal void AddPersistent(Object target, string method, object argument, bool hasArgument)
             => persistentCalls.Add(new PersistentCall { target = target, method = method, argument = argument, hasArgument = hasArgument });
@@ -76,32 +71,18 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
-
         public void Invoke()
         {
             InvokePersistent(Array.Empty<object>());
-            foreach (UnityAction listener in listeners.ToArray()) listener();
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (UnityAction<T0> listener in listeners.ToArray()) listener(arg0);
         }
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public Transform transform => rigidbody != null ? rigidbody.transform : (collider != null ? collider.transform : null);
         /// <summary>The contact points (a fresh copy on every read, as in Unity).</summary>
         public ContactPoint[] contacts => (ContactPoint[])m_Contacts.Clone();
-        public int contactCount => m_Contacts.Length;
         public ContactPoint GetContact(int index) => m_Contacts[index];
         /// <summary>The impulse applied to the receiver to resolve the contact.</summary>
         public Vector3 impulse { get; }

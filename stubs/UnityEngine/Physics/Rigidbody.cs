@@ -42,8 +42,6 @@ namespace UnityEngine
 
         public void ResetCenterOfMass() => m_CenterOfMass = Vector3.zero;
 
-        public void MovePosition(Vector3 position) => transform.position = position;
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             switch (mode)

@@ -217,12 +217,13 @@ public class GameController : SceneSingleton<GameController>
         {
             return;
         }
+        // Closed first: closing Panel_Catch sets Time.timeScale back to 1.
+        PanelManager.Instance.CloseAllPanels();
         // Time freezes here, before the tips and upgrade panels open.
         SetGameState(GameState.LevelSelection);
 
         SoundManager.PlaySound(SoundManager.Instance.database.GetRandomClip("LevelUp"));
 
-        PanelManager.Instance.CloseAllPanels();
         PanelManager.Instance.OpenPanel<Panel_UpgradeTips>().
             ShowTips(newLevel.levelUpKey, () =>
             {

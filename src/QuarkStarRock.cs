@@ -21,6 +21,8 @@ public class QuarkStarRock : MonoBehaviour
 
     private IEnumerator Fly()
     {
+        // 等碰撞结算完再飞行，避免在结算前击杀碰撞双方
+        yield return null;
         while (gameObject.activeInHierarchy)
         {
             Vector3 lastPos = transform.position;

@@ -55,6 +55,18 @@ public class CatchJobTests
     }
 
     [Fact]
+    public void LevelUp_WhileCatching_FreezesTimeUntilTheTalentIsChosen()
+    {
+        RockyPlanet();
+        Session.Do("press Q\nwait 0.1");
+        World.Jump(4);
+        Assert.Equal(0f, Time.timeScale);
+        World.Choose("talent_1_abandon_common");
+        Assert.Equal(1f, Time.timeScale);
+        Session.NoExceptions();
+    }
+
+    [Fact]
     public void CatchLevels_LockedAsMeteorite_OpenAtRockyPlanet()
     {
         Session.LaunchToGame();

@@ -271,6 +271,17 @@ public class TalentEffectTests
     }
 
     [Fact]
+    public void QuarkStar_FragmentsHitOnlyAfterTheCollisionThatFiredThemIsApplied()
+    {
+        Begin<QuarkStarEffect>(9, "talent_10_neutronstar_2");
+        int before = World.Player.mass;
+        Beside(CelestialType.超巨星).controller.mass = 556180;
+        Session.Do("wait 0.1");
+        Session.NoExceptions();
+        Assert.Equal(before - 75000, World.Player.mass);
+    }
+
+    [Fact]
     public void StrangeStar_SpilledRockBecomesStrangeMatterDrawnBackAsMass_UntilLeavingNeutronStar()
     {
         StrangeStarEffect fx = Begin<StrangeStarEffect>(9, "talent_10_neutronstar_3");

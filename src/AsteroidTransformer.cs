@@ -29,7 +29,7 @@ public class AsteroidTransformer : BaseTransformer
         {
             lerp += Time.deltaTime * 0.2f;
             newEntity.transform.localScale = Vector3.Lerp(newEntity.transform.localScale, Vector3.one, lerp);
-            oldEntity.transform.localScale = Vector3.Lerp(newEntity.transform.localScale, Vector3.zero, lerp);
+            oldEntity.transform.localScale = Vector3.Lerp(oldEntity.transform.localScale, Vector3.zero, lerp);
             oldEntity.transform.position = newEntity.transform.position;
             foreach (var celestial in relatedCelestials)
             {

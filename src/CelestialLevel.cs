@@ -24,6 +24,7 @@ public class CelestialLevel : MonoBehaviour
     public void InitLevel(CelestialController celestialController)
     {
         controller = celestialController;
+        controller.onMassChange -= HandleMassChange;
         controller.onMassChange += HandleMassChange;
         
         CelestialType type = controller.celestialType;

@@ -29,15 +29,16 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
 
     IEnumerator AbsorbEvernthing()
     {
-        // Snapshot taken at the start. Only enabled entities on active objects are pulled in;
-        // anything spawned later is left to the recycle in ExecuteEffect.
+        // Snapshot taken at the start. Only enabled entities on active objects, other than the
+        // player's body that ExecuteEffect shrinks, are pulled in; anything spawned later is left
+        // to the recycle in ExecuteEffect.
         CelestialEntity[] entitys = FindObjectsOfType<CelestialEntity>();
         List<CelestialEntity> entities = new List<CelestialEntity>();
         foreach (CelestialEntity item in entitys)
         {
             if(item.enabled && item.gameObject.activeInHierarchy)
             {
-                entities.Add(item);
+                if (item != SceneSingleton<PlayerController>.Instance.celestial.celestialEntity) entities.Add(item);
                 // 这里要销毁伴星，防止玩家角色被吸入后，角色的伴行星会被重新释放。
                 if(item.controller != null)
                 {
@@ -63,6 +64,8 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
                 item.transform.localScale = Vector3.Lerp(item.transform.localScale, localScale, lerp);
             }
             yield return null;
+            // Entities already recycled by ExecuteEffect are left alone.
+            entities.RemoveAll(item => !item.gameObject.activeSelf);
         }
         foreach (CelestialEntity item in entities)
         {
@@ -84,11 +87,11 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
         yield return new WaitForSeconds(3f);
 
 
-        // 清除所有实体对象（与其他结局一样的处理）
+        // 清除主角星球以外的所有实体对象（与其他结局一样的处理）
         CelestialEntity[] entities = FindObjectsOfType<CelestialEntity>();
         foreach (CelestialEntity item in entities)
         {
-            item.Recycle();
+            if (item != cele) item.Recycle();
         }
         // 清除粒子
         particle.Stop();

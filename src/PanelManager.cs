@@ -56,12 +56,12 @@ public class PanelManager : BaseSingleton<PanelManager>
         if (Screen.width > Screen.height)
         {
             width = 1080 * Screen.width / Screen.height;
-            height = Screen.height;
+            height = 1080;
         }
         else
         {
-            width = 1080 * Screen.height / Screen.width;
-            height = Screen.width;
+            width = 1080;
+            height = 1080 * Screen.height / Screen.width;
         }
         panelRect.sizeDelta = new Vector2(width, height);
     }
@@ -126,7 +126,7 @@ public class PanelManager : BaseSingleton<PanelManager>
     {
         foreach (var panel in panelEntries)
         {
-            if (panel.panelName != typeof(T).Name)
+            if (panel.panelName != typeof(T).Name && panel.panel != null)
             {
                 panel.panel.Close();
             }

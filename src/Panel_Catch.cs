@@ -125,6 +125,7 @@ public class Panel_Catch : BasePanel
             if (Vector3.Distance(celestial.transform.position, selfPosition) > exitRange)
             {
                 RemoveSlot(celestial);
+                celestials.RemoveAt(i);
             }
         }
     }
@@ -179,7 +180,7 @@ public class Panel_Catch : BasePanel
             if (slot.target == celestial)
             {
                 slot.target = null;
-                StartCoroutine(FadeoutTarget(slot.canvasGroup));
+                if (slot.gameObject.activeSelf) slot.StartCoroutine(FadeoutTarget(slot.canvasGroup));
             }
         }
     }

@@ -73,6 +73,7 @@ public class Panel_Hall : BasePanel
     {
         SoundManager.Instance.PlayOnClick(false);
         int activeCount = activeButtons.Count;
+        if (buttonIndex < 0 && change > 0) buttonIndex = 0;
         buttonIndex = (buttonIndex + activeCount - change) % activeCount;
 
         currentFocus = activeButtons[buttonIndex];

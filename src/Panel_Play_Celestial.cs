@@ -38,6 +38,8 @@ public class Panel_Play_Celestial : MonoBehaviour
             currentCelestial.onMassChange -= OnMassChange;
             currentCelestial = null;
         }
+        showWarning = false;
+        massFillImage.color = new Color(0, 1, 1, 1);
     }
 
     #endregion
@@ -103,6 +105,7 @@ public class Panel_Play_Celestial : MonoBehaviour
     public void SetCelestial(CelestialController celestial)
     {
         currentCelestial = celestial;
+        currentCelestial.onMassChange -= OnMassChange;
         currentCelestial.onMassChange += OnMassChange;
         int mass = currentCelestial.mass;
         OnMassChange(new GameValue(mass, mass));

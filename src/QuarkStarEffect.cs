@@ -45,7 +45,7 @@ public class QuarkStarEffect : BehaviorEffect {
         List<CelestialEntity> targets = new List<CelestialEntity>();
         foreach (var c in attackCollider) {
             var entity = c.GetComponent<CelestialEntity>();
-            if(entity!=null && entity.controller != null) {
+            if(entity!=null && entity.controller != null && entity != controller.celestialEntity) {
                 targets.Add(entity);
             }
         }

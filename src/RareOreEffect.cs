@@ -26,7 +26,7 @@ public class RareOreEffect : BehaviorEffect {
             return;
         }
         CelestialEntity entity = other.attachedRigidbody.GetComponent<CelestialEntity>();
-        if (entity.controller != null && entity.controller != controller && !celestials.Contains(entity)) {
+        if (entity != null && entity.controller != null && entity.controller != controller && !celestials.Contains(entity)) {
             celestials.Add(entity);
         }
     }

@@ -41,6 +41,7 @@ public class RareOreShip : MonoBehaviour {
             if (angle < fireAngle) {
                 nextFireTime = Time.time + bulletCooldown;
                 StartCoroutine(Fire());
+                break;
             }
         }
     }

@@ -64,7 +64,7 @@ public class SoundManager : BaseSingleton<SoundManager>
     {
         if (audioClips == null || audioClips.Length < 1)
             return null;
-        return PlaySound(audioClips[Random.Range(0, audioClips.Length)]);
+        return PlaySoundAtPoint(audioClips[Random.Range(0, audioClips.Length)], point);
     }
 
 

@@ -75,7 +75,7 @@ public class UnitSpawner : SceneSingleton<UnitSpawner> {
     }
 
     void Update() {
-        if(Time.time >= nextSpawnTime) {
+        if(Time.time >= nextSpawnTime && currentConfig != null) {
             var system = PlayerController.Instance.celestial.celestialSystem;
             int npcCount = (system == null) ? 0 : system.members.Count;
             if(activeUnits.Count - npcCount < currentConfig.maxUnitCount * spawnCountMultiplier) {
@@ -113,7 +113,7 @@ public class UnitSpawner : SceneSingleton<UnitSpawner> {
             Debug.LogWarning("config 为空！");
             return null;
         }
-        NpcFSM prefab = npcController;
+        NpcFSM prefab = config.prefab;
         if(prefab == null) {
             Debug.LogWarning("NPC预制体为空，启用默认预制体");
             prefab = npcController;

@@ -55,6 +55,23 @@ public class CatchJobTests
     }
 
     [Fact]
+    public void Catch_ABodyBackInRangeIsMarkedAgain_AMarkerReusedAtOnceStaysShown()
+    {
+        RockyPlanet();
+        CelestialEntity first = Near(CelestialType.小行星);
+        Session.Do("press Q\nwait 0.1");
+        first.transform.position += new Vector3(30f, 0f, 0f);
+        Session.Do("wait 0.1");
+        CelestialEntity second = Near(CelestialType.小行星, -4f);
+        Session.Do("wait 1.5");
+        Assert.Equal(second, Assert.Single(Catch.GetComponentsInChildren<Panel_Catch_Slot>(), s => s.isActiveAndEnabled).target);
+        first.transform.position = World.Body.transform.position + new Vector3(0f, 4f, 0f);
+        Session.Do("wait 0.5");
+        Assert.Contains(first, Catch.GetComponentsInChildren<Panel_Catch_Slot>().Where(s => s.isActiveAndEnabled).Select(s => s.target));
+        Session.NoExceptions();
+    }
+
+    [Fact]
     public void LevelUp_WhileCatching_FreezesTimeUntilTheTalentIsChosen()
     {
         RockyPlanet();

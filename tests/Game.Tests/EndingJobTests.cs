@@ -65,6 +65,21 @@ public class EndingJobTests
     }
 
     [Fact]
+    public void GalaxyEnding_ThePlayersBodyStaysToShrinkIntoTheGalaxy()
+    {
+        Session.LaunchToGame();
+        PlayerController.Instance.talentManager.talents = new[] { "talent_4_planet_1", "talent_6_dwarfstar_3" }.Select(id => Resources.Load<TalentData>("Talents/" + id)).ToList();
+        CelestialEntity body = World.Body;
+        GameController.Instance.GameVictory();
+        Session.Do("wait 12");
+        Assert.True(body.gameObject.activeInHierarchy);
+        Assert.True(body.transform.localScale.x < 0.5f * UnitScaleManager.Instance.GetSizeByType(CelestialType.陨石));
+        Session.Do("wait 3");
+        Assert.False(body.gameObject.activeInHierarchy);
+        Session.NoExceptions();
+    }
+
+    [Fact]
     public void Endings_UnlockOnceAndKeepTheFirstDate()
     {
         Session.LaunchToGame();

@@ -82,12 +82,12 @@ public class AsteroidBeltEffect : BehaviorEffect
             Vector3 offsetPos = target.transform.position - asteroid.transform.position;
             if (offsetPos.sqrMagnitude < 0.05f || Physics.Linecast(lastPos, asteroid.transform.position, out RaycastHit hit) && hit.collider == target.entityCollider)
             {
-                SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(lastPos);
+                EffectManager.Instance.PlayTinyExplosion(lastPos);
                 int damage = Mathf.CeilToInt(controller.celestialEntity.attack * Random.Range(0.9f, 1.1f));
                 target.controller?.LoseMass(damage);
                 string text = damage.ToString();
                 panel.ShowHPText(lastPos, text, new Color(1, 1, 0, 1));
-                SceneSingleton<RockManager>.Instance.CreateRocks(lastPos, damage, 15);
+                RockManager.Instance.CreateRocks(lastPos, damage, 15);
                 asteroid.gameObject.SetActive(false);
             }
             yield return null;

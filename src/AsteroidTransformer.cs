@@ -19,7 +19,7 @@ public class AsteroidTransformer : BaseTransformer
         }
 
         var levelData = controller.celestialLevel.levelData;
-        var newEntity = SceneSingleton<GameObjectPool>.Instance.CreateObject<CelestialEntity>(levelData.entityPrefab);
+        var newEntity = GameObjectPool.Instance.CreateObject<CelestialEntity>(levelData.entityPrefab);
         newEntity.transform.position = oldEntity.transform.position;
         controller.SetEntity(newEntity);
 

@@ -15,7 +15,7 @@ public class AtomEnd : SceneSingleton<AtomEnd>
 
     private IEnumerator ExecuteEffect()
     {
-        CelestialEntity cele = SceneSingleton<PlayerController>.Instance.celestial.celestialEntity;
+        CelestialEntity cele = PlayerController.Instance.celestial.celestialEntity;
         if (cele != null)
         {
             // 不再参与碰撞和引力

@@ -70,7 +70,7 @@ public class BasePanel : MonoBehaviour
             {
                 lerp = 0;
                 index++;
-                BaseSingleton<SoundManager>.Instance.PlayOnFadein();
+                SoundManager.Instance.PlayOnFadein();
             }
             yield return null;
         }

@@ -16,7 +16,7 @@ public class CatchTutorial : MonoBehaviour
             return;
         }
 
-        SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerLevelUpCompleted += OnPlayerLevelUp;
         hasCallback = true;
     }
 
@@ -25,7 +25,7 @@ public class CatchTutorial : MonoBehaviour
         if (hasCallback)
         {
             hasCallback = false;
-            SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted -= OnPlayerLevelUp;
+            LevelManager.Instance.onPlayerLevelUpCompleted -= OnPlayerLevelUp;
         }
     }
 
@@ -39,8 +39,8 @@ public class CatchTutorial : MonoBehaviour
 
     void CreateEntity(CelestialType celestialType)
     {
-        CelestialEntity self = SceneSingleton<PlayerController>.Instance.celestial.celestialEntity;
-        CelestialEntity entity = SceneSingleton<UnitSpawner>.Instance.CreateEntity(celestialType);
+        CelestialEntity self = PlayerController.Instance.celestial.celestialEntity;
+        CelestialEntity entity = UnitSpawner.Instance.CreateEntity(celestialType);
         Vector3 randomPos = UnityEngine.Random.insideUnitCircle;
         entity.transform.position = self.transform.position + randomPos * UnityEngine.Random.Range(9, 16);
     }
@@ -49,14 +49,14 @@ public class CatchTutorial : MonoBehaviour
     {
         yield return null;
         yield return null;
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>().ShowCatchArrow(true);
+        PanelManager.Instance.GetPanel<Panel_Play>().ShowCatchArrow(true);
         while (true)
         {
             if (Input.GetKeyDown(KeyCode.Q))
                 break;
             yield return null;
         }
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>().ShowCatchArrow(false);
+        PanelManager.Instance.GetPanel<Panel_Play>().ShowCatchArrow(false);
         yield return null;
         yield return null;
 
@@ -67,7 +67,7 @@ public class CatchTutorial : MonoBehaviour
         CreateEntity(CelestialType.小行星);
         CreateEntity(CelestialType.矮行星);
 
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Catch>().ShowArrowQ();
+        PanelManager.Instance.GetPanel<Panel_Catch>().ShowArrowQ();
         while (true)
         {
             if (Input.GetKeyDown(KeyCode.Q))
@@ -77,7 +77,7 @@ public class CatchTutorial : MonoBehaviour
         yield return null;
         yield return null;
 
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Catch>().ShowArrowE();
+        PanelManager.Instance.GetPanel<Panel_Catch>().ShowArrowE();
         while (true)
         {
             if (Input.GetKeyDown(KeyCode.E))
@@ -86,7 +86,7 @@ public class CatchTutorial : MonoBehaviour
         }
         PlayerPrefs.SetInt(FINISH_TUTORIAL, 1);
         PlayerPrefs.Save();
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Catch>().HideArrow();
+        PanelManager.Instance.GetPanel<Panel_Catch>().HideArrow();
         StopAllCoroutines();
         Destroy(gameObject);
     }

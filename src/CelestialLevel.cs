@@ -28,7 +28,7 @@ public class CelestialLevel : MonoBehaviour
         controller.onMassChange += HandleMassChange;
         
         CelestialType type = controller.celestialType;
-        LevelData levelData = SceneSingleton<LevelManager>.Instance.GetLevel(type);
+        LevelData levelData = LevelManager.Instance.GetLevel(type);
         if (levelData != null)
         {
             ApplyLevelData(levelData, false);
@@ -58,20 +58,20 @@ public class CelestialLevel : MonoBehaviour
 
         ApplyLevelData(newLevel, true);
 
-        SceneSingleton<LevelManager>.Instance.LevelUpCompleted(controller, oldLevel, newLevel);
+        LevelManager.Instance.LevelUpCompleted(controller, oldLevel, newLevel);
     }
 
     // 处理质量变化
     private void HandleMassChange(GameValue massChange)
     {
         float massIncrease = massChange.newValue;
-        if (SceneSingleton<LevelManager>.Instance.CanLevelUp(levelData, massIncrease))
+        if (LevelManager.Instance.CanLevelUp(levelData, massIncrease))
         {
             LevelUp();
             return;
         }
 
-        if (SceneSingleton<LevelManager>.Instance.CheckDeath(levelData, massIncrease))
+        if (LevelManager.Instance.CheckDeath(levelData, massIncrease))
         {
             Death();
             return;
@@ -86,15 +86,15 @@ public class CelestialLevel : MonoBehaviour
             return;
         }
 
-        LevelData nextLevelData = SceneSingleton<LevelManager>.Instance.GetNextLevel(levelData);
+        LevelData nextLevelData = LevelManager.Instance.GetNextLevel(levelData);
 
         // 触发升级事件
-        SceneSingleton<LevelManager>.Instance.TriggerLevelUp(controller, levelData, nextLevelData);
+        LevelManager.Instance.TriggerLevelUp(controller, levelData, nextLevelData);
 
         // 检查是否为最高级别（黑洞）
         if (nextLevelData.celestialType == CelestialType.超大质量黑洞)
         {
-            SceneSingleton<GameController>.Instance.GameVictory();
+            GameController.Instance.GameVictory();
             return;
         }
 
@@ -105,12 +105,12 @@ public class CelestialLevel : MonoBehaviour
             {
                 LevelData oldLevel = levelData;
                 ApplyLevelData(nextLevelData, true);
-                SceneSingleton<LevelManager>.Instance.LevelUpCompleted(controller, oldLevel, nextLevelData);
+                LevelManager.Instance.LevelUpCompleted(controller, oldLevel, nextLevelData);
             }
             else
             {
                 pendingLevelUp = nextLevelData;
-                SceneSingleton<LevelManager>.Instance.TriggerLevelUpAvailable(controller, levelData, nextLevelData);
+                LevelManager.Instance.TriggerLevelUpAvailable(controller, levelData, nextLevelData);
             }
         }
     }
@@ -152,7 +152,7 @@ public class CelestialLevel : MonoBehaviour
         if (updateEntity && controller.isPlayer)
         {
             // 需要在玩家等级更新后调用UnitScaleManager的方法
-            SceneSingleton<UnitScaleManager>.Instance.OnPlayerLevelUp(newLevel.celestialType);
+            UnitScaleManager.Instance.OnPlayerLevelUp(newLevel.celestialType);
         }
     }
 
@@ -171,15 +171,15 @@ public class CelestialLevel : MonoBehaviour
         transformer.StartTransformer(controller, overrideEntity);
         transformer.onCompleteOnce = () =>
         {
-            SceneSingleton<GameController>.Instance.CompleteTransformer();
-            SceneSingleton<TransformerManager>.Instance.ReturnTransformer(transformer);
+            GameController.Instance.CompleteTransformer();
+            TransformerManager.Instance.ReturnTransformer(transformer);
         };
     }
 
     // 从变换器管理器获取变换器
     private BaseTransformer GetTransformer()
     {
-        return SceneSingleton<TransformerManager>.Instance.GetTransformer<GeneralTransformer>();
+        return TransformerManager.Instance.GetTransformer<GeneralTransformer>();
     }
 
     // 备用方案 直接更新外观
@@ -192,6 +192,6 @@ public class CelestialLevel : MonoBehaviour
     public void LanmenexLevelUp(LevelData nextLevel)
     {
         pendingLevelUp = nextLevel;
-        SceneSingleton<LevelManager>.Instance.TriggerLevelUpAvailable(controller, levelData, nextLevel);
+        LevelManager.Instance.TriggerLevelUpAvailable(controller, levelData, nextLevel);
     }
 }

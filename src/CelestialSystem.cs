@@ -49,8 +49,8 @@ public class CelestialSystem : MonoBehaviour
 
         if (!memberTrails.ContainsKey(sub) || memberTrails[sub] == null)
         {
-            var prefab = SceneSingleton<CelestialSystemFactory>.Instance.trailPrefab;
-            var trail = SceneSingleton<GameObjectPool>.Instance.CreateObject(prefab);
+            var prefab = CelestialSystemFactory.Instance.trailPrefab;
+            var trail = GameObjectPool.Instance.CreateObject(prefab);
 
             memberTrails[sub] = trail;
             trail.transform.parent = sub.transform;
@@ -77,8 +77,8 @@ public class CelestialSystem : MonoBehaviour
 
         if (!memberTrails.ContainsKey(celestial) || memberTrails[celestial] == null)
         {
-            var prefab = SceneSingleton<CelestialSystemFactory>.Instance.trailPrefab;
-            var trail = SceneSingleton<GameObjectPool>.Instance.CreateObject(prefab);
+            var prefab = CelestialSystemFactory.Instance.trailPrefab;
+            var trail = GameObjectPool.Instance.CreateObject(prefab);
 
             memberTrails[celestial] = trail;
             trail.transform.parent = celestial.transform;
@@ -95,7 +95,7 @@ public class CelestialSystem : MonoBehaviour
 
         if (memberTrails.ContainsKey(celestial))
         {
-            SceneSingleton<GameObjectPool>.Instance.RecycleObject(memberTrails[celestial], 0f);
+            GameObjectPool.Instance.RecycleObject(memberTrails[celestial], 0f);
             memberTrails.Remove(celestial);
         }
     }

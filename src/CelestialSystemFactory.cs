@@ -13,8 +13,8 @@ public class CelestialSystemFactory : SceneSingleton<CelestialSystemFactory>
     {
         base.Init();
 
-        SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted += OnPlayerTriggerLevelUp;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerTriggerLevelUp;
+        LevelManager.Instance.onPlayerLevelUpCompleted += OnPlayerTriggerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerTriggerLevelUp;
         canPlayerCatch = false;
     }
 
@@ -22,10 +22,10 @@ public class CelestialSystemFactory : SceneSingleton<CelestialSystemFactory>
     {
         base.OnDestroy();
 
-        if (SceneSingleton<LevelManager>.HasInstance)
+        if (LevelManager.HasInstance)
         {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerTriggerLevelUp;
-            SceneSingleton<LevelManager>.Instance.onPlayerLevelUpCompleted -= OnPlayerTriggerLevelUp;
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerTriggerLevelUp;
+            LevelManager.Instance.onPlayerLevelUpCompleted -= OnPlayerTriggerLevelUp;
         }
     }
 
@@ -48,7 +48,7 @@ public class CelestialSystemFactory : SceneSingleton<CelestialSystemFactory>
 
         if (newLevel.celestialType == CelestialType.超巨星)
         {
-            var system = SceneSingleton<PlayerController>.Instance.celestial.celestialSystem;
+            var system = PlayerController.Instance.celestial.celestialSystem;
             if (system != null)
             {
                 var arr = system.members.ToArray();
@@ -60,12 +60,12 @@ public class CelestialSystemFactory : SceneSingleton<CelestialSystemFactory>
 
     public void PlayerCatchCelestial(CelestialEntity target)
     {
-        CelestialController mainCelestial = SceneSingleton<PlayerController>.Instance.celestial;
+        CelestialController mainCelestial = PlayerController.Instance.celestial;
 
         if (mainCelestial.celestialSystem == null)
         {
             mainCelestial.celestialSystem =
-                SceneSingleton<GameObjectPool>.Instance.CreateObject(prefab);
+                GameObjectPool.Instance.CreateObject(prefab);
             mainCelestial.celestialSystem.Create(mainCelestial.celestialEntity);
         }
 

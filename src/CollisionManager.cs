@@ -70,12 +70,12 @@ public class CollisionManager : SceneSingleton<CollisionManager>
     void Start()
     {
         meteoriteMerge = true;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerUpdate;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerUpdate;
     }
 
     void OnDisable()
     {
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerUpdate;
+        LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerUpdate;
     }
 
     public void HandleCollision(CelestialEntity attacker, CelestialEntity target, Collision collision)
@@ -269,7 +269,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         }
 
         // 用于和相同质量的黑洞碰撞处理保持统一
-        SceneSingleton<EffectManager>.Instance.PlayGravityWave(collision.contacts[0].point);
+        EffectManager.Instance.PlayGravityWave(collision.contacts[0].point);
     }
 
     void HandleTwoBlackHoleCollision(CelestialEntity a, CelestialEntity b, Collision collision)
@@ -313,7 +313,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         }
 
         // 用于和碎石黑洞碰撞处理保持统一，这里的 contacts 跟和 collision.contacts[0] 一样
-        SceneSingleton<EffectManager>.Instance.PlayGravityWave(collision.contacts[0].point);
+        EffectManager.Instance.PlayGravityWave(collision.contacts[0].point);
     }
 
     /// <summary>
@@ -458,9 +458,9 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         asteroid.controller.LoseMass(lossMass);
 
         // 岩石生成
-        SceneSingleton<RockManager>.Instance.CreateRocks(collision, lossMass + meteorite.mass);
+        RockManager.Instance.CreateRocks(collision, lossMass + meteorite.mass);
 
-        SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(meteorite.transform.position);
+        EffectManager.Instance.PlayTinyExplosion(meteorite.transform.position);
 
         // 为了快速合并动画，直接回收掉最为流畅
         meteorite.Dead();
@@ -606,9 +606,9 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         context.target.controller.LoseMass(context.targetLoseMass);
         context.attacker.controller.LoseMass(context.attackerLoseMass);
 
-        SceneSingleton<EffectManager>.Instance.PlayHitExplosion(context.collision);
+        EffectManager.Instance.PlayHitExplosion(context.collision);
 
-        SceneSingleton<RockManager>.Instance.CreateRocks(context.collision, context.createRockMass);
+        RockManager.Instance.CreateRocks(context.collision, context.createRockMass);
 
         // Handlers of either event must not keep the context. Its references are cleared here, and
         // the object is handed out again by the next InitEvent.

@@ -54,45 +54,45 @@ public class EffectManager : SceneSingleton<EffectManager> {
     public void PlayBigExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = 1;
         Quaternion rot = UnityEngine.Random.rotation;
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(bigExplosion);
+        var effect = GameObjectPool.Instance.CreateObject(bigExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
         effect.Play();
         float time = 6f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 
     public void PlayExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = 1f;
         Quaternion rot = UnityEngine.Random.rotation;
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(explosion);
+        var effect = GameObjectPool.Instance.CreateObject(explosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
         effect.Play();
         float time = 6f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 
     public void PlaySmallExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = .75f;
         Quaternion rot = UnityEngine.Random.rotation;
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(smallExplosion);
+        var effect = GameObjectPool.Instance.CreateObject(smallExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
         effect.Play();
         float time = 6f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 
     public void PlayTinyExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = .5f;
         Quaternion rot = Quaternion.Euler(0, Random.value * 360, 0);
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(tinyExplosion);
+        var effect = GameObjectPool.Instance.CreateObject(tinyExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
         effect.Play();
         float time = 3f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 
     public void PlayHitExplosion(Collision collision) {
@@ -101,12 +101,12 @@ public class EffectManager : SceneSingleton<EffectManager> {
 
         Vector3 point = contact.point;
         Quaternion rot = Quaternion.LookRotation(contact.normal);
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(hitExplosion);
+        var effect = GameObjectPool.Instance.CreateObject(hitExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
         effect.Play();
         float time = 3f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 
     public void PlayRockExplosion(Vector3 point) {
@@ -116,15 +116,15 @@ public class EffectManager : SceneSingleton<EffectManager> {
 
     public void PlayNebulaExplosion(Vector3 point) {
         Quaternion rot = UnityEngine.Random.rotation;
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(nebulaExplosion.gameObject, point, rot);
+        var effect = GameObjectPool.Instance.CreateObject(nebulaExplosion.gameObject, point, rot);
     }
 
     public void PlayGravityWave(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("DeepExplosion"), point).volume = .5f;
-        var effect = SceneSingleton<GameObjectPool>.Instance.CreateObject(gravityWave);
+        var effect = GameObjectPool.Instance.CreateObject(gravityWave);
         effect.transform.position = point;
         effect.Play();
         float time = 3f;
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(effect, time);
+        GameObjectPool.Instance.RecycleObject(effect, time);
     }
 }

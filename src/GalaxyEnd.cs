@@ -15,10 +15,10 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
     public void GameOver()
     {
         // 停止相机跟随
-        SceneSingleton<CameraController>.Instance.StopFollow();
+        CameraController.Instance.StopFollow();
 
         // 将当前GalaxyEnd位置设为相机当前位置
-        transform.position = SceneSingleton<CameraController>.Instance.transform.position;
+        transform.position = CameraController.Instance.transform.position;
 
         // Absorbing takes about 10 s, the effect reaches its recycle-all at 6 s, and the camera
         // move takes rotateTime seconds.
@@ -38,7 +38,7 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
         {
             if(item.enabled && item.gameObject.activeInHierarchy)
             {
-                if (item != SceneSingleton<PlayerController>.Instance.celestial.celestialEntity) entities.Add(item);
+                if (item != PlayerController.Instance.celestial.celestialEntity) entities.Add(item);
                 // 这里要销毁伴星，防止玩家角色被吸入后，角色的伴行星会被重新释放。
                 if(item.controller != null)
                 {
@@ -78,7 +78,7 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
     {
         yield return new WaitForSeconds(3f);
 
-        var cele = SceneSingleton<PlayerController>.Instance.celestial.celestialEntity;
+        var cele = PlayerController.Instance.celestial.celestialEntity;
         transform.position = cele.transform.position;
 
         particle.gameObject.SetActive(true);
@@ -133,9 +133,9 @@ public class GalaxyEnd : SceneSingleton<GalaxyEnd>
     IEnumerator RotateCamera()
     {
         // 停止相机跟随
-        SceneSingleton<CameraController>.Instance.StopFollow();
+        CameraController.Instance.StopFollow();
 
-        Transform cameraRoot = SceneSingleton<CameraController>.Instance.transform;
+        Transform cameraRoot = CameraController.Instance.transform;
         Vector3 posFrom = cameraRoot.position;
         Vector3 posEnd = posFrom;
         // Pulls back 10 units on z while tilting to 45° over rotateTime (20 s by default).

@@ -18,7 +18,7 @@ public class GameController : SceneSingleton<GameController>
 
     private void Start()
     {
-        SceneSingleton<LevelManager>.Instance.onLevelUpAvailable += OnTriggerLevelUp;
+        LevelManager.Instance.onLevelUpAvailable += OnTriggerLevelUp;
     }
 
     /// <summary>
@@ -86,7 +86,7 @@ public class GameController : SceneSingleton<GameController>
     {
         SetGameState(GameState.InGame);
 
-        SceneSingleton<PlayerController>.Instance.celestial.InitNpc(CelestialType.陨石);
+        PlayerController.Instance.celestial.InitNpc(CelestialType.陨石);
 
         PanelManager.Instance.OpenPanel<Panel_Play>();
     }
@@ -135,7 +135,7 @@ public class GameController : SceneSingleton<GameController>
     public void GameFaild()
     {
         SetGameState(GameState.Ended);
-        SceneSingleton<PlayerController>.Instance.stopControl = true;
+        PlayerController.Instance.stopControl = true;
 
         AchievementConfig achievement = AchievementManager.Instance.GetAchievement(AchievementID.ACH_FAILED);
         if (!achievement.saveData.isAchieved)
@@ -159,12 +159,12 @@ public class GameController : SceneSingleton<GameController>
         PanelManager.Instance.CloseAllPanels();
 
         // 停止生成单位和岩石
-        SceneSingleton<UnitSpawner>.Instance.enabled = false;
-        SceneSingleton<RockManager>.Instance.enabled = false;
+        UnitSpawner.Instance.enabled = false;
+        RockManager.Instance.enabled = false;
 
-        SceneSingleton<PlayerController>.Instance.stopControl = true;
+        PlayerController.Instance.stopControl = true;
 
-        PlayerTalentManager talentManager = SceneSingleton<PlayerController>.Instance.talentManager;
+        PlayerTalentManager talentManager = PlayerController.Instance.talentManager;
 
         // 无知陨石
         bool isWuzhiBalack = true;
@@ -194,15 +194,15 @@ public class GameController : SceneSingleton<GameController>
         // fallback.
         if (isSuperGalaxy && isConcentratedStar)
         {
-            SceneSingleton<GalaxyEnd>.Instance.GameOver();
+            GalaxyEnd.Instance.GameOver();
         }
         else if (isWuzhiBalack)
         {
-            SceneSingleton<AtomEnd>.Instance.GameOver();
+            AtomEnd.Instance.GameOver();
         }
         else
         {
-            SceneSingleton<BalckHoleEnd>.Instance.GameOver();
+            BalckHoleEnd.Instance.GameOver();
         }
     }
 
@@ -213,7 +213,7 @@ public class GameController : SceneSingleton<GameController>
         {
             return;
         }
-        if (celestial != SceneSingleton<PlayerController>.Instance.celestial)
+        if (celestial != PlayerController.Instance.celestial)
         {
             return;
         }

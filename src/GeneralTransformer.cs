@@ -17,7 +17,7 @@ public class GeneralTransformer : BaseTransformer
         {
             entityPrefab = levelData.entityPrefab;
         }
-        var newEntity = SceneSingleton<GameObjectPool>.Instance.CreateObject(entityPrefab);
+        var newEntity = GameObjectPool.Instance.CreateObject(entityPrefab);
         newEntity.RemoveRigidbody();
         newEntity.transform.parent = oldEntity.transform;
         newEntity.transform.position = oldEntity.transform.position;
@@ -40,7 +40,7 @@ public class GeneralTransformer : BaseTransformer
         oldEntity.RemoveRigidbody();
         oldEntity.transform.parent = newEntity.transform;
         
-        SceneSingleton<GravityManager>.Instance.ReplaceGravityCenter(oldEntity.gravityBody, newEntity.gravityBody);
+        GravityManager.Instance.ReplaceGravityCenter(oldEntity.gravityBody, newEntity.gravityBody);
 
         lerp = 0;
         var scale = oldEntity.transform.localScale;

@@ -18,16 +18,16 @@ public class GiantKillerEffect : BehaviorEffect {
     private float nextDamegeTime;
     public override void StartEffect() {
         celestials = new List<CelestialEntity>();
-        panel = BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>();
-        BaseSingleton<EventManager>.Instance.Subscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        panel = PanelManager.Instance.GetPanel<Panel_Play>();
+        EventManager.Instance.Subscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
         StartCoroutine(AsUpdate());
     }
 
     public override void StopEffect() {
-        BaseSingleton<EventManager>.Instance.Unsubscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        EventManager.Instance.Unsubscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }

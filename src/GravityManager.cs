@@ -15,14 +15,14 @@ public class GravityManager : SceneSingleton<GravityManager>
 
     private void OnEnable()
     {
-        BaseSingleton<EventManager>.Instance.Subscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
-        BaseSingleton<EventManager>.Instance.Subscribe<ExitGravityRangeEvent>(OnExitGravityRange);
+        EventManager.Instance.Subscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
+        EventManager.Instance.Subscribe<ExitGravityRangeEvent>(OnExitGravityRange);
     }
 
     private void OnDisable()
     {
-        BaseSingleton<EventManager>.Instance.Unsubscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
-        BaseSingleton<EventManager>.Instance.Unsubscribe<ExitGravityRangeEvent>(OnExitGravityRange);
+        EventManager.Instance.Unsubscribe<EnterGravityRangeEvent>(OnEnterGravityRange);
+        EventManager.Instance.Unsubscribe<ExitGravityRangeEvent>(OnExitGravityRange);
     }
 
     private void OnEnterGravityRange(EnterGravityRangeEvent e)

@@ -6,13 +6,13 @@ public class GravityNetEffect : BehaviorEffect {
 
     public override void StartEffect() {
         CelestialSystemFactory.OnCatchCelestial += OnCatchCelestial;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
     }
     
     public override void StopEffect() {
         CelestialSystemFactory.OnCatchCelestial -= OnCatchCelestial;
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }
@@ -21,7 +21,7 @@ public class GravityNetEffect : BehaviorEffect {
         var count = celestialSystem.members.Count;
         statModifier.value = count * 5;
         statModifier.source = this;
-        SceneSingleton<PlayerController>.Instance.celestial.celestialStat.ApplyModifier(statModifier, true);
+        PlayerController.Instance.celestial.celestialStat.ApplyModifier(statModifier, true);
     }
 
     private void OnPlayerLevelUp(LevelData oldLevel, LevelData newLevel) {

@@ -5,13 +5,13 @@ public class InvincibleEffect : BehaviorEffect {
 
     public override void StartEffect() {
         CelestialSystemFactory.OnCatchCelestial += OnCatchCelestial;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
     }
     
     public override void StopEffect() {
         CelestialSystemFactory.OnCatchCelestial -= OnCatchCelestial;
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }

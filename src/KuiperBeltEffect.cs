@@ -6,12 +6,12 @@ public class KuiperBeltEffect : BehaviorEffect {
     
     public override void StartEffect() {
         StartCoroutine(CreatePlanet());
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
     }
 
     public override void StopEffect() {
-        if(SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if(LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }
@@ -22,9 +22,9 @@ public class KuiperBeltEffect : BehaviorEffect {
             if (Time.time > nextTime) {
                 var system = controller.celestialSystem;
                 if (system == null || system.members.Count < 5) {
-                    CelestialEntity celestialEntity = SceneSingleton<UnitSpawner>.Instance.CreateEntity(CelestialType.气态行星);
+                    CelestialEntity celestialEntity = UnitSpawner.Instance.CreateEntity(CelestialType.气态行星);
                     celestialEntity.transform.position = controller.celestialEntity.transform.position + Vector3.forward * 10f;
-                    SceneSingleton<CelestialSystemFactory>.Instance.PlayerCatchCelestial(celestialEntity);
+                    CelestialSystemFactory.Instance.PlayerCatchCelestial(celestialEntity);
                     nextTime = Time.time + seconds;
                 }
             }

@@ -14,7 +14,7 @@ public class LanmenexTool : MonoBehaviour
 
     void OnEnable()
     {
-        if(SceneSingleton<PlayerController>.HasInstance)
+        if(PlayerController.HasInstance)
         {
             keyIndex = 0;
             StartCoroutine(CheckInput());
@@ -45,17 +45,17 @@ public class LanmenexTool : MonoBehaviour
         // GetKey is used, so a key held down still counts. A click plays on each step.
         if (keyIndex == 2 && Input.GetKey(KeyCode.J))
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             keyIndex = 3;
         }
         if (keyIndex == 1 && Input.GetKey(KeyCode.C))
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             keyIndex = 2;
         }
         if (keyIndex == 0 && Input.GetKey(KeyCode.X))
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             keyIndex = 1;
         }
     }
@@ -125,11 +125,11 @@ public class LanmenexTool : MonoBehaviour
     {
         // Resetting first means the sequence must be entered again before another jump.
         keyIndex = 0;
-        BaseSingleton<SoundManager>.Instance.PlayOnClick();
+        SoundManager.Instance.PlayOnClick();
         // Pause is cancelled before the level-up is applied.
-        SceneSingleton<GameController>.Instance.CancelPause();
+        GameController.Instance.CancelPause();
 
-        LevelData levelData = SceneSingleton<LevelManager>.Instance.GetLevel(celestialType);
-        SceneSingleton<PlayerController>.Instance.celestial.celestialLevel.LanmenexLevelUp(levelData);
+        LevelData levelData = LevelManager.Instance.GetLevel(celestialType);
+        PlayerController.Instance.celestial.celestialLevel.LanmenexLevelUp(levelData);
     }
 }

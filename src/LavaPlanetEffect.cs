@@ -4,14 +4,14 @@ public class LavaPlanetEffect : BehaviorEffect {
     private Panel_Play panel;
     public override void StartEffect() {
         CollisionManager.OnAfterApplyCollision += OnCalculateDamege;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
-        panel = BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>();
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        panel = PanelManager.Instance.GetPanel<Panel_Play>();
     }
     
     public override void StopEffect() {
         CollisionManager.OnAfterApplyCollision -= OnCalculateDamege;
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         panel = null;
         gameObject.SetActive(false);

@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class MaterialUniverseEffect : BehaviorEffect {
     public override void StartEffect() {
-        SceneSingleton<UnitSpawner>.Instance.SetSpawnCountMultiplier(2f);
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        UnitSpawner.Instance.SetSpawnCountMultiplier(2f);
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
     }
     
     public override void StopEffect() {
-        SceneSingleton<UnitSpawner>.Instance.SetSpawnCountMultiplier(1f);
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        UnitSpawner.Instance.SetSpawnCountMultiplier(1f);
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }

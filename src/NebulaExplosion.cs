@@ -13,6 +13,6 @@ public class NebulaExplosion : MonoBehaviour
         {
             particle.Play();
         }
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(gameObject, lifeTime);
+        GameObjectPool.Instance.RecycleObject(gameObject, lifeTime);
     }
 }

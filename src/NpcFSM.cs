@@ -100,13 +100,13 @@ public class NpcFSM : MonoBehaviour
         {
             return false;
         }
-        if (SceneSingleton<GameController>.Instance.currentState != GameController.GameState.InGame)
+        if (GameController.Instance.currentState != GameController.GameState.InGame)
         {
             return false;
         }
         // 已被玩家捕获，成为星系成员
         CelestialSystem system = controller.celestialSystem;
-        if (system != null && SceneSingleton<PlayerController>.HasInstance && system.mainCelestial == PlayerController.Instance.celestial)
+        if (system != null && PlayerController.HasInstance && system.mainCelestial == PlayerController.Instance.celestial)
         {
             return false;
         }
@@ -115,7 +115,7 @@ public class NpcFSM : MonoBehaviour
 
     private CelestialEntity GetPlayerEntity()
     {
-        if (!SceneSingleton<PlayerController>.HasInstance)
+        if (!PlayerController.HasInstance)
         {
             return null;
         }

@@ -10,7 +10,7 @@ public class OortCloudComet : MonoBehaviour {
     private CelestialController player;
 
     public void StartComet() {
-        player = SceneSingleton<PlayerController>.Instance.celestial;
+        player = PlayerController.Instance.celestial;
         StartCoroutine(Move());
     }
 
@@ -33,7 +33,7 @@ public class OortCloudComet : MonoBehaviour {
     private void AddMass() {
         int value = Mathf.CeilToInt(player.minMass * 0.3f * Random.Range(0.9f, 1.1f));
         player.AddMass(value);
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>().ShowHPText(transform.position, value);
+        PanelManager.Instance.GetPanel<Panel_Play>().ShowHPText(transform.position, value);
         gameObject.SetActive(false);
     }
 
@@ -51,14 +51,14 @@ public class OortCloudEffect : BehaviorEffect {
     [SerializeField] private List<OortCloudComet> comets;
 
     public override void StartEffect() {
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
         comets[0].gameObject.SetActive(false);
         StartCoroutine(Timer());
     }
 
     public override void StopEffect() {
-        if (SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if (LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }

@@ -24,7 +24,7 @@ public class Panel_Achievement : BasePanel
             slot.gameObject.SetActive(false);
         }
 
-        var achievements = BaseSingleton<AchievementManager>.Instance.GetAchievements();
+        var achievements = AchievementManager.Instance.GetAchievements();
 
         for (int i = 0; i < achievements.Length; i++)
         {
@@ -64,7 +64,7 @@ public class Panel_Achievement : BasePanel
             return;
         }
 
-        var achievement = BaseSingleton<AchievementManager>.Instance.GetAchievement(slot.achievementID);
+        var achievement = AchievementManager.Instance.GetAchievement(slot.achievementID);
 
         if (achievement.saveData.isAchieved)
         {
@@ -97,8 +97,8 @@ public class Panel_Achievement : BasePanel
 
     public void ButtonBack()
     {
-        BaseSingleton<SoundManager>.Instance.PlayOnClick();
+        SoundManager.Instance.PlayOnClick();
         Close();
-        BaseSingleton<PanelManager>.Instance.OpenPanel<Panel_Hall>();
+        PanelManager.Instance.OpenPanel<Panel_Hall>();
     }
 }

@@ -14,7 +14,7 @@ public class Panel_Achievement_Slot : MonoBehaviour, IPointerEnterHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        BaseSingleton<SoundManager>.Instance.PlayOnHover();
+        SoundManager.Instance.PlayOnHover();
         onPointerEnter?.Invoke();
     }
 }

@@ -24,14 +24,14 @@ public class Panel_Catch : BasePanel
 
     private void OnEnable()
     {
-        player = SceneSingleton<PlayerController>.Instance.celestial;
+        player = PlayerController.Instance.celestial;
         mainCamera = Camera.main;
         InitPanel();
         InitCelestials();
         NextSlot();
         HideArrow();
-        BaseSingleton<EventManager>.Instance.Subscribe<EnterGravityRangeEvent>(OnCelestialEnter);
-        BaseSingleton<EventManager>.Instance.Subscribe<ExitGravityRangeEvent>(OnCelestialExit);
+        EventManager.Instance.Subscribe<EnterGravityRangeEvent>(OnCelestialEnter);
+        EventManager.Instance.Subscribe<ExitGravityRangeEvent>(OnCelestialExit);
         StartCoroutine(FadeinPanel());
         Time.timeScale = 0.2f;
         InputManager.overrideCancel += OnCancel;
@@ -39,8 +39,8 @@ public class Panel_Catch : BasePanel
 
     private void OnDisable()
     {
-        BaseSingleton<EventManager>.Instance.Unsubscribe<EnterGravityRangeEvent>(OnCelestialEnter);
-        BaseSingleton<EventManager>.Instance.Unsubscribe<ExitGravityRangeEvent>(OnCelestialExit);
+        EventManager.Instance.Unsubscribe<EnterGravityRangeEvent>(OnCelestialEnter);
+        EventManager.Instance.Unsubscribe<ExitGravityRangeEvent>(OnCelestialExit);
         Time.timeScale = 1f;
         InputManager.overrideCancel -= OnCancel;
     }
@@ -81,12 +81,12 @@ public class Panel_Catch : BasePanel
         if (casting.gameObject.activeSelf && casting.isBusy) return;
         if (Input.GetKeyDown(KeyCode.Q))
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             NextSlot();
         }
         if (Input.GetKeyDown(KeyCode.E) && currentSlot != null)
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             casting.StartCasting(currentSlot);
             focus.gameObject.SetActive(false);
         }
@@ -132,8 +132,8 @@ public class Panel_Catch : BasePanel
 
     private void OnCancel()
     {
-        BaseSingleton<SoundManager>.Instance.PlayOnClick();
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>().ShowButtons();
+        SoundManager.Instance.PlayOnClick();
+        PanelManager.Instance.GetPanel<Panel_Play>().ShowButtons();
         Close();
     }
 

@@ -41,7 +41,7 @@ public class Panel_Catch_Casting : MonoBehaviour
 
         if (lerp > needTime)
         {
-            SceneSingleton<CelestialSystemFactory>.Instance.PlayerCatchCelestial(celestial);
+            CelestialSystemFactory.Instance.PlayerCatchCelestial(celestial);
         }
         else
         {
@@ -57,7 +57,7 @@ public class Panel_Catch_Casting : MonoBehaviour
             canvasGroup.alpha = lerp;
             yield return null;
         }
-        BaseSingleton<PanelManager>.Instance.ClosePanel<Panel_Catch>();
-        BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>().ShowButtons();
+        PanelManager.Instance.ClosePanel<Panel_Catch>();
+        PanelManager.Instance.GetPanel<Panel_Play>().ShowButtons();
     }
 }

@@ -17,14 +17,14 @@ public class Panel_HP : BasePanel
         {
             bar.gameObject.SetActive(false);
         }
-        BaseSingleton<EventManager>.Instance.Subscribe<CelestialInitEvent>(OnCelestialInit);
-        BaseSingleton<EventManager>.Instance.Subscribe<CelestialDeadEvent>(OnCelestialDead);
+        EventManager.Instance.Subscribe<CelestialInitEvent>(OnCelestialInit);
+        EventManager.Instance.Subscribe<CelestialDeadEvent>(OnCelestialDead);
         RefreshHP();
     }
     void OnDisable()
     {
-        BaseSingleton<EventManager>.Instance.Unsubscribe<CelestialInitEvent>(OnCelestialInit);
-        BaseSingleton<EventManager>.Instance.Unsubscribe<CelestialDeadEvent>(OnCelestialDead);
+        EventManager.Instance.Unsubscribe<CelestialInitEvent>(OnCelestialInit);
+        EventManager.Instance.Unsubscribe<CelestialDeadEvent>(OnCelestialDead);
     }
 
     void LateUpdate()

@@ -133,7 +133,7 @@ public class Panel_Hall : BasePanel
     public void ButtonQuit()
     {
         SoundManager.Instance.PlayOnClick(false);
-        BaseSingleton<MainController>.Instance.Quit();
+        MainController.Instance.Quit();
     }
 
     #endregion

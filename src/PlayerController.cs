@@ -16,7 +16,7 @@ public class PlayerController : SceneSingleton<PlayerController>
         {
             return;
         }
-        if (SceneSingleton<GameController>.Instance.currentState != GameController.GameState.InGame)
+        if (GameController.Instance.currentState != GameController.GameState.InGame)
         {
             return;
         }
@@ -25,7 +25,7 @@ public class PlayerController : SceneSingleton<PlayerController>
         {
             return;
         }
-        Vector3 direction = SceneSingleton<PlayerInputManager>.Instance.Direction;
+        Vector3 direction = PlayerInputManager.Instance.Direction;
         body.AddForce(direction * moveForce * celestial.celestialStat.currentMoveSpeed);
     }
 

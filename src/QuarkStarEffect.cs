@@ -9,14 +9,14 @@ public class QuarkStarEffect : BehaviorEffect {
 
     public override void StartEffect() {
         CollisionManager.OnAfterApplyCollision += OnApplyCollision;
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
         quarkRocks[0].gameObject.SetActive(false);
     }
     
     public override void StopEffect() {
         CollisionManager.OnAfterApplyCollision -= OnApplyCollision;
-        if(SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if(LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         gameObject.SetActive(false);
     }

@@ -60,7 +60,7 @@ public class QuarkStarRock : MonoBehaviour
             return false;
         }
         // 不伤害玩家和玩家星系的成员
-        CelestialController player = SceneSingleton<PlayerController>.Instance.celestial;
+        CelestialController player = PlayerController.Instance.celestial;
         if (entity.controller == player)
         {
             return false;
@@ -71,8 +71,8 @@ public class QuarkStarRock : MonoBehaviour
         }
 
         entity.controller.LoseMass(damage);
-        SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(point);
-        Panel_Play panel = BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>();
+        EffectManager.Instance.PlayTinyExplosion(point);
+        Panel_Play panel = PanelManager.Instance.GetPanel<Panel_Play>();
         if (panel != null && panel.isOpen)
         {
             panel.ShowHPText(point, damage.ToString(), new Color(1, 1, 0, 1));

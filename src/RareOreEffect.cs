@@ -9,13 +9,13 @@ public class RareOreEffect : BehaviorEffect {
     [SerializeField] private SphereCollider sphereCollider;
 
     public override void StartEffect() {
-        SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
         StartCoroutine(RotateAroundCenter());
     }
     
     public override void StopEffect() {
-        if(SceneSingleton<LevelManager>.HasInstance) {
-            SceneSingleton<LevelManager>.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
+        if(LevelManager.HasInstance) {
+            LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
         }
         StopAllCoroutines();
         gameObject.SetActive(false);

@@ -16,12 +16,12 @@ public class RareOreShip : MonoBehaviour {
     private void OnEnable() {
         bullets = new List<Transform>();
         StartCoroutine(ShipStart());
-        panel = BaseSingleton<PanelManager>.Instance.GetPanel<Panel_Play>();
+        panel = PanelManager.Instance.GetPanel<Panel_Play>();
     }
 
     private void OnDisable() {
         foreach (Transform bullet in bullets) {
-            SceneSingleton<GameObjectPool>.Instance.RecycleObject(bullet.gameObject, 0f);
+            GameObjectPool.Instance.RecycleObject(bullet.gameObject, 0f);
         }
     }
 
@@ -47,9 +47,9 @@ public class RareOreShip : MonoBehaviour {
     }
 
     private IEnumerator Fire() {
-        SoundManager.PlaySound(BaseSingleton<SoundManager>.Instance.database.GetRandomClip("Gun"));
-        CelestialEntity myEntity = SceneSingleton<PlayerController>.Instance.celestial.celestialEntity;
-        var bullet = SceneSingleton<GameObjectPool>.Instance.CreateObject(bulletPrefab.gameObject, transform.position, transform.rotation).transform;
+        SoundManager.PlaySound(SoundManager.Instance.database.GetRandomClip("Gun"));
+        CelestialEntity myEntity = PlayerController.Instance.celestial.celestialEntity;
+        var bullet = GameObjectPool.Instance.CreateObject(bulletPrefab.gameObject, transform.position, transform.rotation).transform;
         float time = bulletDuration;
         if (!bullets.Contains(bullet)) {
             bullets.Add(bullet);
@@ -63,8 +63,8 @@ public class RareOreShip : MonoBehaviour {
                     var entity = hit.rigidbody.GetComponent<CelestialEntity>();
                     if (entity != null && entity != myEntity && entity.controller != null) {
                         int damege = Mathf.CeilToInt(myEntity.attack * Random.Range(0.9f, 1.1f));
-                        SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(hit.point);
-                        SceneSingleton<RockManager>.Instance.CreateRocks(hit.point, damege, 5);
+                        EffectManager.Instance.PlayTinyExplosion(hit.point);
+                        RockManager.Instance.CreateRocks(hit.point, damege, 5);
                         entity.controller.LoseMass(damege);
                         panel.ShowHPText(hit.point, damege.ToString(), new Color(1, 1, 0, 1));
                         time = -1f;
@@ -73,6 +73,6 @@ public class RareOreShip : MonoBehaviour {
             }
             yield return null;
         }
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(bullet.gameObject, 0f);
+        GameObjectPool.Instance.RecycleObject(bullet.gameObject, 0f);
     }
 }

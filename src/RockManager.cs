@@ -114,7 +114,7 @@ public class RockManager : SceneSingleton<RockManager>
         }
 
         // 尝试从对象池获取
-        CelestialEntity rock = SceneSingleton<GameObjectPool>.Instance.CreateObject(config.prefab);
+        CelestialEntity rock = GameObjectPool.Instance.CreateObject(config.prefab);
 
         point.z = 0;
         rock.transform.SetPositionAndRotation(point, Random.rotation);
@@ -125,7 +125,7 @@ public class RockManager : SceneSingleton<RockManager>
         rock.EnableInteract();
         rock.SetState(CelestialState.Normal);
         rock.SetScale(
-            SceneSingleton<UnitScaleManager>.Instance.GetSizeByType(CelestialType.碎石)
+            UnitScaleManager.Instance.GetSizeByType(CelestialType.碎石)
             );
         rockPool.Add(rock);
 

@@ -71,6 +71,6 @@ public class SceneController : BaseSingleton<SceneController>
         GameObject scene = Instantiate(prefab);
         scene.name = prefab.name;
 
-        SceneSingleton<GameController>.Instance.NewGame();
+        GameController.Instance.NewGame();
     }
 }

@@ -104,7 +104,7 @@ public class ShipController : MonoBehaviour {
     }
 
     private IEnumerator Fire() {
-        Transform bullet = SceneSingleton<GameObjectPool>.Instance.CreateObject(bulletPrefab.gameObject, bulletPrefab.position, bulletPrefab.rotation).transform;
+        Transform bullet = GameObjectPool.Instance.CreateObject(bulletPrefab.gameObject, bulletPrefab.position, bulletPrefab.rotation).transform;
         //飞行时间
         float time = 2f;
         while(time > 0f) {
@@ -115,8 +115,8 @@ public class ShipController : MonoBehaviour {
                 CelestialEntity hit = hitInfo.rigidbody.GetComponent<CelestialEntity>();
                 if(hit != null && hit != myEntity && hit.controller != null) {
                     int power = myEntity.attack;
-                    SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(hitInfo.point);
-                    SceneSingleton<RockManager>.Instance.CreateRocks(hitInfo.point, power, 5);
+                    EffectManager.Instance.PlayTinyExplosion(hitInfo.point);
+                    RockManager.Instance.CreateRocks(hitInfo.point, power, 5);
                     hit.controller.LoseMass(power);
                     time = -1f;
                 }
@@ -124,6 +124,6 @@ public class ShipController : MonoBehaviour {
             yield return null;
         }
         //收回子弹
-        SceneSingleton<GameObjectPool>.Instance.RecycleObject(bullet.gameObject, 0f);
+        GameObjectPool.Instance.RecycleObject(bullet.gameObject, 0f);
     }
 }

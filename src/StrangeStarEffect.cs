@@ -97,7 +97,7 @@ public class StrangeStarEffect : BehaviorEffect
 
     private void RecycleByDistance()
     {
-        var position = SceneSingleton<CameraController>.Instance.transform.position;
+        var position = CameraController.Instance.transform.position;
         float distanceSqr = recycleDistance * recycleDistance;
         foreach (var rock in strangeRocks)
         {

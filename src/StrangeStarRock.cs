@@ -18,9 +18,9 @@ public class StrangeStarRock : MonoBehaviour
 
     private void OnHitCelestial(CelestialController celestial, Vector3 hitPoint)
     {
-        if (celestial != SceneSingleton<PlayerController>.Instance.celestial)
+        if (celestial != PlayerController.Instance.celestial)
         {
-            SceneSingleton<EffectManager>.Instance.PlayTinyExplosion(hitPoint);
+            EffectManager.Instance.PlayTinyExplosion(hitPoint);
             celestial.LoseMass(Mathf.CeilToInt(attack * Random.Range(0.9f, 1.1f)));
             gameObject.SetActive(false);
         }

@@ -46,7 +46,7 @@ public class UIFocus : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler,
         if (canvasGroup != null)
             if (canvasGroup.alpha < 1)
                 return;
-        BaseSingleton<SoundManager>.Instance.PlayOnHover();
+        SoundManager.Instance.PlayOnHover();
         SetFocus(true);
         onEnterFocus?.Invoke(this);
     }
@@ -66,7 +66,7 @@ public class UIFocus : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler,
         // plays on every click.
         if (onSubmit != null)
         {
-            BaseSingleton<SoundManager>.Instance.PlayOnClick();
+            SoundManager.Instance.PlayOnClick();
             onSubmit?.Invoke();
         }
     }

@@ -52,7 +52,7 @@ public class UIHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
         if (canvasGroup != null)
             if (canvasGroup.alpha < 1)
                 return;
-        BaseSingleton<SoundManager>.Instance.PlayOnHover();
+        SoundManager.Instance.PlayOnHover();
         SetHover(true);
     }
 

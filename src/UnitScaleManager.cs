@@ -37,9 +37,9 @@ public class UnitScaleManager : SceneSingleton<UnitScaleManager>
 
     private CelestialType GetPlayerType()
     {
-        if (SceneSingleton<PlayerController>.HasInstance)
+        if (PlayerController.HasInstance)
         {
-            CelestialController player = SceneSingleton<PlayerController>.Instance.celestial;
+            CelestialController player = PlayerController.Instance.celestial;
             if (player != null)
             {
                 return player.celestialType;

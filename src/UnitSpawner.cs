@@ -118,7 +118,7 @@ public class UnitSpawner : SceneSingleton<UnitSpawner> {
             Debug.LogWarning("NPC预制体为空，启用默认预制体");
             prefab = npcController;
         }
-        NpcFSM newUnit = SceneSingleton<GameObjectPool>.Instance.CreateObject(prefab);
+        NpcFSM newUnit = GameObjectPool.Instance.CreateObject(prefab);
         newUnit.transform.parent = transform;
         newUnit.attackDistance = config.attackDistance;
         newUnit.attackChance = config.attackChance;
@@ -153,7 +153,7 @@ public class UnitSpawner : SceneSingleton<UnitSpawner> {
         if(!CanSpawnNpc(config)) {
             return;
         }
-        NpcFSM newUnit = SceneSingleton<GameObjectPool>.Instance.CreateObject(prefab);
+        NpcFSM newUnit = GameObjectPool.Instance.CreateObject(prefab);
         newUnit.transform.parent = transform;
         newUnit.attackDistance = config.attackDistance;
         newUnit.attackChance = config.attackChance;

@@ -31,7 +31,7 @@ public class YellowSupergiantEffect : BehaviorEffect
             {
                 var extra = Mathf.RoundToInt(context.targetLoseMass * 0.5f);
                 context.targetLoseMass += extra;
-                SceneSingleton<EffectManager>.Instance.PlaySmallExplosion(context.collision.contacts[0].point);
+                EffectManager.Instance.PlaySmallExplosion(context.collision.contacts[0].point);
                 panel.ShowHPText(context.collision.contacts[0].point, "+" + extra.ToString(), new(1, 1, 0, 1));
             }
         }
@@ -41,7 +41,7 @@ public class YellowSupergiantEffect : BehaviorEffect
             {
                 var extra = Mathf.RoundToInt(context.targetLoseMass * 0.9f);
                 context.targetLoseMass += extra;
-                SceneSingleton<EffectManager>.Instance.PlayExplosion(context.collision.contacts[0].point);
+                EffectManager.Instance.PlayExplosion(context.collision.contacts[0].point);
                 panel.ShowHPText(context.collision.contacts[0].point, "+" + extra.ToString(), new(1, 1, 0, 1));
             }
         }

@@ -109,11 +109,11 @@ public class AsteroidBeltEffect : BehaviorEffect
             {
                 return celestial;
             }
-            if ((int)celestial.celestialType == (int)controller.celestialType + 1)
+            if (celestial.celestialType == controller.celestialType + 1)
             {
                 nextCelestial = celestial;
             }
-            else if ((int)celestial.celestialType == (int)controller.celestialType - 1)
+            else if (celestial.celestialType == controller.celestialType - 1)
             {
                 lastCelestial = celestial;
             }

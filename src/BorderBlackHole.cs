@@ -14,8 +14,8 @@ public class BorderBlackHole : SceneSingleton<BorderBlackHole>
 
     void Start()
     {
-        this.isWarning = false;
-        this.transform.position = new Vector3(0, 0, -999);
+        isWarning = false;
+        transform.position = new Vector3(0, 0, -999);
     }
 
     void LateUpdate()
@@ -66,7 +66,7 @@ public class BorderBlackHole : SceneSingleton<BorderBlackHole>
         pos.z = Mathf.Abs(camTr.localPosition.z) * 5;
 
         pos = Camera.main.ViewportToWorldPoint(pos);
-        this.transform.position = pos;
+        transform.position = pos;
         while (Vector3.Distance(transform.position, camTr.position) > 1)
         {
             var dir = camTr.position - transform.position;

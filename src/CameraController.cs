@@ -11,12 +11,12 @@ public class CameraController : SceneSingleton<CameraController>
 
     public void StartFollow()
     {
-        this.isFollow = true;
+        isFollow = true;
     }
 
     public void StopFollow()
     {
-        this.isFollow = false;
+        isFollow = false;
     }
 
     private void LateUpdate()

@@ -112,8 +112,8 @@ public class CelestialController : MonoBehaviour
 
         add = Mathf.CeilToInt(add * celestialStat.currentHarvest);
 
-        int old = this.mass;
-        this.mass += add;
+        int old = mass;
+        mass += add;
         if (celestialEntity != null)
         {
             celestialEntity.mass = mass;
@@ -133,8 +133,8 @@ public class CelestialController : MonoBehaviour
         }
 
         lose = Mathf.CeilToInt(lose / celestialStat.currentDefense);
-        int old = this.mass;
-        this.mass = Mathf.Max(0, mass - lose);
+        int old = mass;
+        mass = Mathf.Max(0, mass - lose);
         if (celestialEntity != null)
         {
             celestialEntity.mass = mass;
@@ -144,12 +144,12 @@ public class CelestialController : MonoBehaviour
         onMassChange?.Invoke(gameValue);
 
         // 检查是否死亡
-        if (this.mass < celestialLevel.levelData.minMass)
+        if (mass < celestialLevel.levelData.minMass)
         {
             // 播放死亡特效
             EffectManager.Instance.OnCelestialDead(celestialEntity);
             // 生成岩石
-            RockManager.Instance.CreateRocks(celestialEntity.transform.position, this.mass);
+            RockManager.Instance.CreateRocks(celestialEntity.transform.position, mass);
             // 回收自身
             celestialEntity.Dead();
         }

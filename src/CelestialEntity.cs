@@ -41,12 +41,12 @@ public class CelestialEntity : MonoBehaviour
         {
             EventManager.Instance.Publish(new CelestialInitEvent { celestial = this });
 
-            this.gravityBody.isGravityReceiver = true;
+            gravityBody.isGravityReceiver = true;
             ResetRigidbody();
             EnableInteract();
         }
 
-        if (controller != null && this.celestialType != controller.celestialLevel.levelData.celestialType)
+        if (controller != null && celestialType != controller.celestialLevel.levelData.celestialType)
         {
             Debug.LogError(
                 $"等级不一致，CelestialEntity 为 {celestialType} levelData 为 {controller.celestialLevel.levelData.celestialType}");
@@ -58,14 +58,14 @@ public class CelestialEntity : MonoBehaviour
 
     public void SetBaseScale(float scale)
     {
-        this.baseScale = scale;
-        this.transform.localScale = Vector3.one * baseScale * scaleMultiply;
+        baseScale = scale;
+        transform.localScale = Vector3.one * baseScale * scaleMultiply;
     }
 
     public void SetScale(float multiply)
     {
-        this.scaleMultiply = multiply;
-        this.transform.localScale = Vector3.one * baseScale * scaleMultiply;
+        scaleMultiply = multiply;
+        transform.localScale = Vector3.one * baseScale * scaleMultiply;
     }
 
     public void Dead()
@@ -139,7 +139,7 @@ public class CelestialEntity : MonoBehaviour
         gravityBody.useGravity = true;
         gravityBody.enabled = true;
         useCollision = true;
-        this.enabled = true;
+        enabled = true;
     }
 
     public void DisableInteract()
@@ -147,7 +147,7 @@ public class CelestialEntity : MonoBehaviour
         useCollision = false;
         gravityBody.useGravity = false;
         gravityBody.enabled = false;
-        this.enabled = false;
+        enabled = false;
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -164,7 +164,7 @@ public class CelestialEntity : MonoBehaviour
             {
                 if (target.useCollision)
                 {
-                    CollisionManager.Instance.HandleCollision(this.topEntity == null ? this : this.topEntity,
+                    CollisionManager.Instance.HandleCollision(topEntity == null ? this : topEntity,
                         target.topEntity == null ? target : target.topEntity, collision);
                 }
             }

@@ -38,7 +38,7 @@ public class CelestialStat : MonoBehaviour
     private void InitStats()
     {
         // 初始化修饰器列表
-        foreach (StatType statType in System.Enum.GetValues(typeof(StatType)))
+        foreach (StatType statType in Enum.GetValues(typeof(StatType)))
         {
             modifiers[statType] = new List<StatModifier>();
         }

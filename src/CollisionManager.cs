@@ -182,7 +182,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
 
         // Assumes the collision has at least one contact point.
         Vector3 point = collision.GetContact(0).point;
-        if (ScreenTool.IsInsideScreen(point) && (int)other.celestialType < 6)
+        if (ScreenTool.IsInsideScreen(point) && other.celestialType < CelestialType.矮星)
         {
             // Volume follows the impulse: a magnitude of 5 gives 0.5, and anything under 1 is
             // floored at 0.1.

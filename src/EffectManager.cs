@@ -53,7 +53,7 @@ public class EffectManager : SceneSingleton<EffectManager> {
 
     public void PlayBigExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = 1;
-        Quaternion rot = UnityEngine.Random.rotation;
+        Quaternion rot = Random.rotation;
         var effect = GameObjectPool.Instance.CreateObject(bigExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
@@ -64,7 +64,7 @@ public class EffectManager : SceneSingleton<EffectManager> {
 
     public void PlayExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = 1f;
-        Quaternion rot = UnityEngine.Random.rotation;
+        Quaternion rot = Random.rotation;
         var effect = GameObjectPool.Instance.CreateObject(explosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
@@ -75,7 +75,7 @@ public class EffectManager : SceneSingleton<EffectManager> {
 
     public void PlaySmallExplosion(Vector3 point) {
         SoundManager.PlaySoundAtPoint(SoundManager.Instance.database.GetRandomClip("Explosion"), point).volume = .75f;
-        Quaternion rot = UnityEngine.Random.rotation;
+        Quaternion rot = Random.rotation;
         var effect = GameObjectPool.Instance.CreateObject(smallExplosion);
         effect.transform.SetPositionAndRotation(point, rot);
         effect.gameObject.SetActive(true);
@@ -115,8 +115,8 @@ public class EffectManager : SceneSingleton<EffectManager> {
     }
 
     public void PlayNebulaExplosion(Vector3 point) {
-        Quaternion rot = UnityEngine.Random.rotation;
-        var effect = GameObjectPool.Instance.CreateObject(nebulaExplosion.gameObject, point, rot);
+        Quaternion rot = Random.rotation;
+        GameObjectPool.Instance.CreateObject(nebulaExplosion.gameObject, point, rot);
     }
 
     public void PlayGravityWave(Vector3 point) {

@@ -32,7 +32,7 @@ public class HallCameraEffect : MonoBehaviour
         while (lerp < 1.0f)
         {
             lerp += Time.deltaTime * fadein;
-            this.depthOfField.focusDistance.value = Mathf.Lerp(0, distance, lerp);
+            depthOfField.focusDistance.value = Mathf.Lerp(0, distance, lerp);
             yield return null;
         }
     }

@@ -18,7 +18,7 @@ public class LanguageManager : BaseSingleton<LanguageManager>
         DontDestroyOnLoad(gameObject);
 
         Language defaultLanguage = (Language)PlayerPrefs.GetInt("currentLanguage", -1);
-        if (defaultLanguage != Language.auto && defaultLanguage >= 0 && (int)defaultLanguage <= 9)
+        if (defaultLanguage != Language.auto && defaultLanguage >= 0 && defaultLanguage <= Language.es)
         {
             SetLanguage(defaultLanguage);
         }

@@ -59,8 +59,8 @@ public class Panel_Achievement : BasePanel
             nameText.SetText("N/A");
             descriptionText.SetText("N/A");
             dateText.SetText("N/A");
-            this.currentSlotColor.transform.parent = slots[0].transform;
-            this.currentSlotColor.transform.localPosition = Vector3.zero;
+            currentSlotColor.transform.parent = slots[0].transform;
+            currentSlotColor.transform.localPosition = Vector3.zero;
             return;
         }
 
@@ -86,8 +86,8 @@ public class Panel_Achievement : BasePanel
             }
         }
 
-        this.currentSlotColor.transform.parent = slot.transform;
-        this.currentSlotColor.transform.localPosition = Vector3.zero;
+        currentSlotColor.transform.parent = slot.transform;
+        currentSlotColor.transform.localPosition = Vector3.zero;
     }
 
     // slots

@@ -94,8 +94,8 @@ public class Panel_Catch : BasePanel
 
     private void ShowTargets()
     {
-        var player = this.player.celestialEntity;
-        var playerOnScreen = mainCamera.WorldToScreenPoint(player.transform.TransformPoint(player.thisRigidbody.centerOfMass));
+        var playerEntity = player.celestialEntity;
+        var playerOnScreen = mainCamera.WorldToScreenPoint(playerEntity.transform.TransformPoint(playerEntity.thisRigidbody.centerOfMass));
         foreach (var slot in slots)
         {
             if (!slot.gameObject.activeSelf) continue;

@@ -74,17 +74,17 @@ public class SoundManager : BaseSingleton<SoundManager>
 
         // Neither added source plays on its own: uiSource goes to the UI group and hitSource to
         // the car group.
-        uiSource = this.gameObject.AddComponent<AudioSource>();
+        uiSource = gameObject.AddComponent<AudioSource>();
         uiSource.outputAudioMixerGroup = uiAudioMixer;
         uiSource.playOnAwake = false;
         uiSource.loop = false;
 
-        hitSource = this.gameObject.AddComponent<AudioSource>();
+        hitSource = gameObject.AddComponent<AudioSource>();
         hitSource.outputAudioMixerGroup = carAudioMixer;
         hitSource.playOnAwake = false;
         hitSource.loop = false;
 
-        uiClick = this.gameObject.AddComponent<AudioSource>();
+        uiClick = gameObject.AddComponent<AudioSource>();
         uiClick.transform.parent = transform;
         uiClick.spatialBlend = 0;
     }

@@ -22,9 +22,9 @@ public class UIButtonArrow : MonoBehaviour
         while (gameObject.activeInHierarchy)
         {
             //一副波动的正弦图 y=sin(x)*moveDistance+yOffset
-            float yOffset = Mathf.Sin(Time.unscaledTime * 5f) * moveDistance + this.yOffset;
+            float y = Mathf.Sin(Time.unscaledTime * 5f) * moveDistance + yOffset;
             //箭头目标位置
-            transform.position = targetButton.position + new Vector3(0, yOffset, 0);
+            transform.position = targetButton.position + new Vector3(0, y, 0);
             yield return null;
         }
     }

@@ -44,7 +44,7 @@ public class BasePanel : MonoBehaviour
         OnClosed?.Invoke();
     }
 
-    protected virtual void OnOpen(object closeParam = null)
+    protected virtual void OnOpen(object openParam = null)
     {
     }
 

@@ -24,8 +24,7 @@ public class CelestialController : MonoBehaviour
     {
         if (celestialEntity != null)
         {
-            var gravity = 9 * celestialStat.currentGravityRadius;
-            celestialEntity.gravityBody.gravityTrigger.radius = gravity;
+            celestialEntity.gravityBody.gravityTrigger.radius = 9 * celestialStat.currentGravityRadius;
             celestialEntity.attack = Mathf.CeilToInt(celestialLevel.levelData.attack * celestialStat.currentDamage);
         }
     }

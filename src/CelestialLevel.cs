@@ -64,14 +64,14 @@ public class CelestialLevel : MonoBehaviour
     // 处理质量变化
     private void HandleMassChange(GameValue massChange)
     {
-        float massIncrease = massChange.newValue;
-        if (LevelManager.Instance.CanLevelUp(levelData, massIncrease))
+        float currentMass = massChange.newValue;
+        if (LevelManager.Instance.CanLevelUp(levelData, currentMass))
         {
             LevelUp();
             return;
         }
 
-        if (LevelManager.Instance.CheckDeath(levelData, massIncrease))
+        if (LevelManager.Instance.CheckDeath(levelData, currentMass))
         {
             Death();
             return;

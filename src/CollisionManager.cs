@@ -48,7 +48,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
     /// </summary>
     private Queue<CollisionContext> collisionContexts = new Queue<CollisionContext>();
 
-    void OnPlayerUpdate(LevelData oldLevel, LevelData newLevel)
+    void OnPlayerLevelUp(LevelData oldLevel, LevelData newLevel)
     {
         // Compares by the declared order of CelestialType. Once the player levels past 星环, merging
         // stays off; only Start turns it back on.
@@ -70,12 +70,12 @@ public class CollisionManager : SceneSingleton<CollisionManager>
     void Start()
     {
         meteoriteMerge = true;
-        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerUpdate;
+        LevelManager.Instance.onPlayerTriggerLevelUp += OnPlayerLevelUp;
     }
 
     void OnDisable()
     {
-        LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerUpdate;
+        LevelManager.Instance.onPlayerTriggerLevelUp -= OnPlayerLevelUp;
     }
 
     public void HandleCollision(CelestialEntity attacker, CelestialEntity target, Collision collision)
@@ -355,7 +355,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
     void MeteoriteDetach(CelestialEntity attacker, CelestialEntity target, Collision collision)
     {
         // 获取接触的部分
-        HashSet<Collider> contactPoints = new HashSet<Collider>();
+        HashSet<Collider> contactColliders = new HashSet<Collider>();
         foreach (var contact in collision.contacts)
         {
             // Positive separation means the colliders are apart at this point, so that part was
@@ -364,14 +364,14 @@ public class CollisionManager : SceneSingleton<CollisionManager>
             {
                 continue;
             }
-            contactPoints.Add(contact.thisCollider);
-            contactPoints.Add(contact.otherCollider);
+            contactColliders.Add(contact.thisCollider);
+            contactColliders.Add(contact.otherCollider);
         }
 
         // 一部分陨石发生分离
         HashSet<CelestialEntity> detachRocks = new HashSet<CelestialEntity>();
 
-        foreach (var item in contactPoints)
+        foreach (var item in contactColliders)
         {
             // Requires every touching collider to have a parent transform; the entity is looked up
             // on the parent, not on the collider.
@@ -579,9 +579,7 @@ public class CollisionManager : SceneSingleton<CollisionManager>
         context.attackerLoseMass = target.attack;
 
         // 损耗质量计算和岩石生成
-        int min = Mathf.Min(context.targetLoseMass, context.attackerLoseMass) * 2;
-
-        context.createRockMass = Mathf.RoundToInt(min);
+        context.createRockMass = Mathf.Min(context.targetLoseMass, context.attackerLoseMass) * 2;
 
         // 行星系统需要额外伤害计算
         if (attacker.controller.celestialSystem != null)

@@ -24,8 +24,7 @@ public class GeneralTransformer : BaseTransformer
         oldEntity.SetState(CelestialState.Transformer);
         newEntity.SetState(CelestialState.Transformer);
 
-        float lerp;
-        lerp = 0;
+        float lerp = 0;
         while (lerp < 1)
         {
             lerp += Time.deltaTime * 0.5f;

@@ -17,11 +17,11 @@ public class OortCloudComet : MonoBehaviour {
     private IEnumerator Move() {
         while (gameObject.activeInHierarchy) {
             var planet = player.celestialEntity.transform;
-            var distance = planet.position - transform.position;
-            transform.Translate(distance.normalized * moveSpeed * Time.deltaTime, Space.World);
-            var currentDistance = distance.magnitude;
-            var direct = rotateSpeed / currentDistance;
-            transform.RotateAround(planet.position, Vector3.forward, direct * Time.deltaTime);
+            var toPlanet = planet.position - transform.position;
+            transform.Translate(toPlanet.normalized * moveSpeed * Time.deltaTime, Space.World);
+            var currentDistance = toPlanet.magnitude;
+            var angularSpeed = rotateSpeed / currentDistance;
+            transform.RotateAround(planet.position, Vector3.forward, angularSpeed * Time.deltaTime);
             transform.LookAt(planet);
             if (currentDistance < 0.5f) {
                 AddMass();

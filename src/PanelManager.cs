@@ -95,7 +95,7 @@ public class PanelManager : BaseSingleton<PanelManager>
     {
         var panel = GetPanel<T>();
         if (panel != null)
-            (panel as BasePanel)?.Open();
+            panel.Open();
         return panel;
     }
 
@@ -104,7 +104,7 @@ public class PanelManager : BaseSingleton<PanelManager>
         var panelName = typeof(T).Name;
         // Unlike GetPanel, this never loads; an unregistered panel is ignored.
         var panel = panelEntries.Where(panel => panel.panelName == panelName).Select(panel => panel.panel).FirstOrDefault() as T;
-        (panel as BasePanel)?.Close();
+        panel?.Close();
     }
 
     public void CloseAllPanels()

@@ -54,7 +54,6 @@ public class Panel_Play_Celestial : MonoBehaviour
         LevelData levelData = currentCelestial.celestialLevel.levelData;
         float value = change.newValue;
         float fillAmount = value / levelData.maxMass;
-        float warningAmount = levelData.minMass / levelData.maxMass;
         if ((value - levelData.minMass) / levelData.maxMass < 0.1f)
         {
             if (!showWarning)
@@ -85,7 +84,7 @@ public class Panel_Play_Celestial : MonoBehaviour
         }
         else
         {
-            massText.text = string.Format("∞");
+            massText.text = "∞";
         }
     }
 

@@ -129,7 +129,6 @@ public class Panel_Setting : BasePanel
         {
             SettingManager.Instance.RestoreSettings();
             BackToLastPanel();
-            return;
         };
         Close(null);
     }

@@ -224,18 +224,18 @@ public class RockManager : SceneSingleton<RockManager>
         float amount = Random.Range(minRockpileAmount, maxRockpileAmount);
         for (int i = 0; i < amount; i++)
         {
-            Vector3 offset = pilePos + Random.insideUnitSphere * rockpileRadius;
-            CreateSingleRock(offset);
+            Vector3 rockPos = pilePos + Random.insideUnitSphere * rockpileRadius;
+            CreateSingleRock(rockPos);
         }
     }
 
     private Vector3 GetSpawnPosition()
     {
-        Vector3 vector3 = ScreenTool.GetViewPointOnBorder(Random.Range(0.1f, 0.5f));
-        vector3.z = Mathf.Abs(Camera.main.transform.localPosition.z);
-        vector3 = Camera.main.ViewportToWorldPoint(vector3);
-        vector3.z = 0;
-        return vector3;
+        Vector3 point = ScreenTool.GetViewPointOnBorder(Random.Range(0.1f, 0.5f));
+        point.z = Mathf.Abs(Camera.main.transform.localPosition.z);
+        point = Camera.main.ViewportToWorldPoint(point);
+        point.z = 0;
+        return point;
     }
 
 
@@ -265,8 +265,7 @@ public class RockManager : SceneSingleton<RockManager>
 
             if (sqrDist > recycleDistanceSqr)
             {
-                Vector3 vector3 = GetSpawnPosition();
-                current.transform.SetPositionAndRotation(vector3, Random.rotation);
+                current.transform.SetPositionAndRotation(GetSpawnPosition(), Random.rotation);
             }
         }
     }

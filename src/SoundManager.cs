@@ -109,12 +109,12 @@ public class SoundManager : BaseSingleton<SoundManager>
             }
         }
 
-        AudioSource source2 = gameObject.AddComponent<AudioSource>();
-        source2.playOnAwake = false;
-        source2.loop = false;
-        Sources.Add(source2);
+        AudioSource newSource = gameObject.AddComponent<AudioSource>();
+        newSource.playOnAwake = false;
+        newSource.loop = false;
+        Sources.Add(newSource);
 
-        return source2;
+        return newSource;
     }
 
     public void SetVolume(float volume)

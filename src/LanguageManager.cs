@@ -17,7 +17,7 @@ public class LanguageManager : BaseSingleton<LanguageManager>
         base.Init();
         DontDestroyOnLoad(gameObject);
 
-        Language defaultLanguage = (Language)PlayerPrefs.GetInt("currentLanguage", -1);
+        Language defaultLanguage = (Language)PlayerPrefs.GetInt("currentLanguage", (int)Language.auto);
         if (defaultLanguage != Language.auto && defaultLanguage >= 0 && defaultLanguage <= Language.es)
         {
             SetLanguage(defaultLanguage);
